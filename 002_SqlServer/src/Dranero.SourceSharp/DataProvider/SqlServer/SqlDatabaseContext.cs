@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+
+using c_ = SqlLiterals;
+
+namespace App.Data
+{
+	public partial class SqlServerProvider : IDataSource, IProviderFactory, IDataContext
+	{
+		#region Instantiation
+
+		public SqlServerProvider()
+			: base()
+		{
+			this._scriptName = c_.Empty();
+		}
+
+		private SqlServerProvider(string scriptName)
+			: base()
+		{
+			this._scriptName = c_.Empty();
+			this._queryParameters = new System.Collections.ArrayList();
+			this._scriptName = scriptName;
+		}
+		#endregion
+
+		#region Interface Implementation
+
+		public IDbConnection Connection
+		{
+			get { return new SqlConnection(this.ConnectionString); }
+		}
+
+		public string ConnectionString
+		{
+			get { return ConfigSettings.GetDataSourceConnectionString(); }
+		}
+
+		public IDataParameter CreateParameter()
+		{
+			// creates an instance of the SqlParameter
+			return new SqlParameter();
+		}
+
+		public IDataParameter CreateNamedParameter(string parameterName, object value)
+		{
+			// parameter must be named with prepended "@" sign.
+			if (parameterName.Length > 0 && parameterName[0] != '@')
+				return new SqlParameter(
+					string.Concat(c_.ParameterPrefix(), parameterName), value);
+			else
+				return new SqlParameter(parameterName, value);
+		}
+
+		public string ProviderName
+		{
+			get { return c_.ProviderDescription(); }
+		}
+
+		public IDataContext CreateNamedContext(string scriptModule)
+		{
+			return new SqlServerProvider(scriptModule);
+		}
+
+		public IProviderFactory CreateContext()
+		{
+			return new SqlServerProvider();
+		}
+
+		#endregion
+
+		#region Implementation
+
+		private void ParameterBind(IDataContext queryParameter)
+		{
+			this._queryParameters.Add(queryParameter);
+		}
+
+		private void ParameterClear()
+		{
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private string GetScriptName()
+		{
+			return this._scriptName;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		private System.Collections.IList GetQueryParameters()
+		{
+			return new System.Collections.ArrayList();
+		}
+
+		private string __BuildQueryArg(object propertyValue)
+		{
+			System.Type __type = propertyValue.GetType();
+			if (__type == typeof(System.DateTime))
+			{
+				System.DateTime __datetimeval = (System.DateTime)propertyValue;
+				if (__datetimeval < c_min_date_time)
+					__datetimeval = c_min_date_time;
+				if (__datetimeval > c_max_date_time)
+					__datetimeval = c_max_date_time;
+				return string.Concat(c_.Quote(), __datetimeval.ToString(), c_.Quote());
+			}
+			else if (__type == typeof(System.Guid))
+				return string.Concat(c_.Quote(), propertyValue.ToString(), c_.Quote());
+			else if (__type == typeof(bool))
+				return ((bool)propertyValue) ? "1" : "0";
+			else if (__type == typeof(string))
+				return string.Concat(c_.NationalQuoteOpen(),
+					((string)propertyValue).Replace(c_.Quote(), c_.EscapedQuote()), c_.Quote());
+			else if (__type.IsSubclassOf(typeof(System.Enum)))
+			{
+				System.IConvertible __underlyingtype = propertyValue as System.IConvertible;
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.Byte) return ((byte)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int16) return ((short)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int32) return ((int)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int64) return ((long)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.SByte) return ((sbyte)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt16) return ((ushort)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt32) return ((uint)propertyValue).ToString();
+				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt64) return ((ulong)propertyValue).ToString();
+			}
+
+			return propertyValue.ToString();
+		}
+
+		#endregion
+	}
+}
