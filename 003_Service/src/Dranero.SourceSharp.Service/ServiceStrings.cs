@@ -1,7 +1,7 @@
 /// <summary>
 /// String constants used in the service layer
 /// </summary>
-internal sealed class Strings
+internal sealed partial class Strings
 {
     #region Constants
     internal static string VersionPattern()
@@ -11,6 +11,14 @@ internal sealed class Strings
     internal static string EmptyText()
     {
         return "";
+    }
+    internal static string AnyPart()
+    {
+        return "*";
+    }
+    internal static string SiteAddressText()
+    {
+        return "http://dranero.com/sourcesharp/";
     }
 
     internal static string SidXPath()
@@ -133,6 +141,18 @@ internal sealed class Strings
         return "CheckClient";
     }
 
+    internal static string TokenXPath()
+    {
+        return "//*[local-name()='UserToken']/*[local-name()='Token']";
+    }
+    internal static string SessionItemName()
+    {
+        return "SourceSharpSession";
+    }
+    internal static string PermissionDeniedMessage()
+    {
+        return "You have no permission for this operation.";
+    }
     internal static string BodyElementName()
     {
         return "Body";

@@ -114,7 +114,7 @@ namespace Dranero.SourceSharp.Service
 				{
                     if (!_initialized) { 
                         _factoryType = asm.GetType(Strings.ProtocolFactoryTypeName());
-                        _createMethod = _factoryType.BaseType.GetMethod(Strings.CreateMethodName(), BindingFlags.Instance | BindingFlags.Public);
+                        _createMethod = _factoryType.BaseType.GetMethod(Strings.CreateMethodName(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         _serviceType = typeof(Service);
                         _initialized = true;
                     }
@@ -132,7 +132,7 @@ namespace Dranero.SourceSharp.Service
                             if (oRetVal != null)
                             {
                                 Type rType = oRetVal.GetType();
-                                oSession = rType.InvokeMember(Strings.WriteExceptionMethodName(), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, oRetVal, new object[]{err, this.Response.OutputStream});
+                                oSession = rType.InvokeMember(Strings.WriteExceptionMethodName(), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, oRetVal, new object[]{err, this.Response.OutputStream});
                                 if ((oSession != null) && (bool)oSession)
                                 {
                                     rt_val = true;

@@ -26,6 +26,14 @@ namespace ProviderLoading
 		}
 
 		/// <summary>
+		/// The data provider that the configuration names
+		/// </summary>
+		public static ICacheStore DataProvider
+		{
+			get { return dataProvider; }
+		}
+
+		/// <summary>
 		/// Instantiates the object responsible for accessing the data store.
 		/// </summary>
 		static ProviderFactory()
@@ -44,7 +52,7 @@ namespace ProviderLoading
 			// Loads the file named in the configuration file and creates the first class
 			// in it that implements ICacheStore. If no such class exists then an exception
 			// is thrown.
-			System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + (System.AppDomain.CurrentDomain.SetupInformation.PrivateBinPath == ConfigConstants.EmptyPath() ? ConfigConstants.EmptyPath():System.AppDomain.CurrentDomain.SetupInformation.PrivateBinPath + ConfigConstants.PathSeparator()) + configItem);
+			System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFrom(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, (System.AppDomain.CurrentDomain.SetupInformation.PrivateBinPath ?? ConfigConstants.EmptyPath()), configItem));
 			foreach (Type type in assembly.GetTypes())
 			{
 				if (type.IsClass == true)

@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 using System.Web;
-using Dranero.SourceSharp.Lib;
+using Dranero.SourceSharp.Security;
 
 namespace Records
 {

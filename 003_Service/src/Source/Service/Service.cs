@@ -1068,7 +1068,7 @@ namespace Dranero.SourceSharp.Service
 		[AvoidAuthentication]
 		[SoapHeader("UserToken",Direction=SoapHeaderDirection.In)]
 		[SoapEncryption(Decrypt=DecryptMode.FullRequest | DecryptMode.SpecialHeaderRequest,Encrypt=EncryptMode.FullResponse  | EncryptMode.SpecialHeaderResponse,MustProcess=true)]
-		public User[] GetAllUsers()
+		public Dranero.SourceSharp.Common.Security.User[] GetAllUsers()
 		{
 			try
 			{
@@ -1079,7 +1079,7 @@ namespace Dranero.SourceSharp.Service
 			{
 				ServiceException.ThrowSoapException(e);
 			}
-			return new User[]{};
+			return new Dranero.SourceSharp.Common.Security.User[]{};
 		}
 
 		[WebMethod]

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
+using ProviderLoading;
+
 using c_ = SqlLiterals;
 
 namespace App.Data
 {
-	public partial class SqlServerProvider : IDataSource, IProviderFactory, IDataContext
+	public partial class SqlServerProvider : ICacheStore, IValueFormatter, ICacheRegion
 	{
 		#region Instantiation
 
@@ -44,7 +46,7 @@ namespace App.Data
 			return new SqlParameter();
 		}
 
-		public IDataParameter CreateNamedParameter(string parameterName, object value)
+		public IDataParameter CreateParameter(string parameterName, object value)
 		{
 			// parameter must be named with prepended "@" sign.
 			if (parameterName.Length > 0 && parameterName[0] != '@')
@@ -59,12 +61,12 @@ namespace App.Data
 			get { return c_.ProviderDescription(); }
 		}
 
-		public IDataContext CreateNamedContext(string scriptModule)
+		public ICacheRegion GetRegion(string scriptModule)
 		{
 			return new SqlServerProvider(scriptModule);
 		}
 
-		public IProviderFactory CreateContext()
+		public IValueFormatter GetFormatter()
 		{
 			return new SqlServerProvider();
 		}
@@ -73,28 +75,35 @@ namespace App.Data
 
 		#region Implementation
 
-		private void ParameterBind(IDataContext queryParameter)
+		public void Merge(ICacheRegion queryParameter)
 		{
 			this._queryParameters.Add(queryParameter);
 		}
 
-		private void ParameterClear()
+		public void Reset()
 		{
+			this._queryParameters.Clear();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private string GetScriptName()
+		public string Key
 		{
-			return this._scriptName;
+			get
+			{
+				return this._scriptName;
+			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private System.Collections.IList GetQueryParameters()
+		public System.Collections.IList Items
 		{
-			return new System.Collections.ArrayList();
+			get
+			{
+				return this._queryParameters;
+			}
 		}
 
-		private string __BuildQueryArg(object propertyValue)
+		public string Format(object propertyValue)
 		{
 			System.Type __type = propertyValue.GetType();
 			if (__type == typeof(System.DateTime))

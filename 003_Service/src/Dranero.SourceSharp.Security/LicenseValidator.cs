@@ -1,0 +1,135 @@
+using System;
+using System.Data;
+
+using Dranero.SourceSharp.Common.Security;
+using ProviderLoading;
+
+namespace Dranero.SourceSharp.Security
+{
+	/// <summary>
+	/// The manager behind the web methods: it reads and writes the data store through the configured provider
+	/// </summary>
+	public partial class LicenseValidator
+	{
+		private IDbConnection _connection;
+		private IDbTransaction _transaction;
+
+		public LicenseValidator()
+		{
+		}
+
+		public void FromEncoded(Guid id, byte[] data)
+		{
+			throw new NotImplementedException();
+		}
+
+		#region Data access
+		/// <summary>
+		/// Runs a query; the values are its parameters @p0, @p1...
+		/// </summary>
+		protected DataTable Select(string sql, params object[] parameters)
+		{
+			DataTable table = new DataTable();
+			Run(command =>
+			{
+				using (IDataReader reader = command.ExecuteReader())
+					table.Load(reader);
+			}, sql, parameters);
+			return table;
+		}
+
+		/// <summary>
+		/// Runs a statement; the values are its parameters @p0, @p1...
+		/// </summary>
+		protected int Execute(string sql, params object[] parameters)
+		{
+			int count = 0;
+			Run(command => count = command.ExecuteNonQuery(), sql, parameters);
+			return count;
+		}
+
+		/// <summary>
+		/// Runs work in one transaction: all of its statements land, or none
+		/// </summary>
+		protected void InTransaction(Action work)
+		{
+			using (_connection = ProviderFactory.DataProvider.Connection)
+			{
+				_connection.Open();
+				_transaction = _connection.BeginTransaction();
+				try
+				{
+					work();
+					_transaction.Commit();
+				}
+				finally
+				{
+					_transaction.Dispose();
+					_transaction = null;
+				}
+			}
+			_connection = null;
+		}
+
+		private void Run(Action<IDbCommand> action, string sql, object[] parameters)
+		{
+			IDbConnection connection = _connection ?? ProviderFactory.DataProvider.Connection;
+			try
+			{
+				if (_connection == null)
+					connection.Open();
+				using (IDbCommand command = connection.CreateCommand())
+				{
+					command.CommandText = sql;
+					command.Transaction = _transaction;
+					command.CommandTimeout = int.Parse(System.Configuration.ConfigurationManager.AppSettings[ConfigConstants.CommandTimeoutName()] ?? Strings.DefaultCommandTimeout());
+					for (int i = 0; i < parameters.Length; i++)
+						command.Parameters.Add(ProviderFactory.DataProvider.CreateParameter(Strings.ParameterName() + i, parameters[i] ?? DBNull.Value));
+					action(command);
+				}
+			}
+			finally
+			{
+				if (_connection == null)
+					connection.Dispose();
+			}
+		}
+
+		protected static Guid ToGuid(object value)
+		{
+			return value is Guid ? (Guid)value : value == null || value is DBNull ? Guid.Empty : new Guid(value.ToString());
+		}
+		#endregion
+
+		#region Current user
+		/// <summary>
+		/// The signed-in user of the current request
+		/// </summary>
+		protected Guid CurrentUserID
+		{
+			get { return SessionManager.Current == null ? Guid.Empty : SessionManager.Current.AccountID; }
+		}
+
+		/// <summary>
+		/// Finds an unlocked user by login; returns an empty id when there is none
+		/// </summary>
+		internal Guid FindUnlockedUser(string login, out byte[] passwordHash)
+		{
+			passwordHash = null;
+			DataTable users = Select(Strings.SelectUnlockedUserSql(), login);
+			if (users.Rows.Count == 0)
+				return Guid.Empty;
+			passwordHash = Convert.FromBase64String(users.Rows[0][1].ToString());
+			return ToGuid(users.Rows[0][0]);
+		}
+
+		/// <summary>
+		/// True when one of the user's groups holds the administrator right
+		/// </summary>
+		internal bool IsGlobalAdministrator(Guid userID)
+		{
+			return Select(Strings.SelectAdministratorGroupSql(), userID, (int)Rights.Administrator).Rows.Count > 0;
+		}
+		#endregion
+	}
+}
