@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 
 using Dranero.SourceSharp.Common;
 using Dranero.SourceSharp.Common.Security;
@@ -22,9 +23,18 @@ namespace Dranero.SourceSharp.Security
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Makes a depot with its root folder
+		/// </summary>
 		public void CreateDepot(string name, string description, bool isActive)
 		{
-			throw new NotImplementedException();
+			Guid depotID = Guid.NewGuid(), rootID = Guid.NewGuid();
+			InTransaction(() =>
+			{
+				Execute(Strings.InsertFolderSql(), rootID, null, depotID, name, (int)FolderTypeType.Folder, null, DateTime.Now, CurrentUserID);
+				Execute(Strings.InsertDepotSql(), depotID, name, description, isActive, rootID);
+				WriteHistory(depotID, Guid.Empty, depotID, HistoryAction.Created, 0, name, description);
+			});
 		}
 
 		public void UpdateDepot(Guid depotID, string name, string description)
@@ -39,7 +49,17 @@ namespace Dranero.SourceSharp.Security
 
 		public ITreeNode[] GetAllDepots()
 		{
-			throw new NotImplementedException();
+			DataTable depots = Select(Strings.SelectDepotsSql());
+			ITreeNode[] nodes = new ITreeNode[depots.Rows.Count];
+			for (int i = 0; i < nodes.Length; i++)
+			{
+				DepotNode node = new DepotNode();
+				node.DepotId = ToGuid(depots.Rows[i][0]);
+				node.DepotName = (string)depots.Rows[i][1];
+				node.RootID = ToGuid(depots.Rows[i][2]);
+				nodes[i] = node;
+			}
+			return nodes;
 		}
 
 		public Guid[] GetDepotAccessObjects(Guid depotID)

@@ -101,6 +101,33 @@ namespace Dranero.SourceSharp.Security
 		}
 		#endregion
 
+		#region History
+		/// <summary>
+		/// What a history row records
+		/// </summary>
+		protected enum HistoryAction
+		{
+			Created,
+			CheckedIn,
+			Renamed,
+			Deleted,
+			Restored,
+			Removed,
+			Moved,
+			Copied,
+			Labeled,
+			Branched
+		}
+
+		/// <summary>
+		/// Records a change of an object by the current user
+		/// </summary>
+		protected void WriteHistory(Guid objectID, Guid parentID, Guid depotID, HistoryAction action, int version, string name, string comment)
+		{
+			Execute(Strings.InsertHistorySql(), Guid.NewGuid(), objectID, parentID, depotID, (int)action, version, name, CurrentUserID, DateTime.Now, comment);
+		}
+		#endregion
+
 		#region Current user
 		/// <summary>
 		/// The signed-in user of the current request

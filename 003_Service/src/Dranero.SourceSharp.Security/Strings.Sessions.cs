@@ -19,4 +19,8 @@ internal sealed partial class Strings
     {
         return "SELECT g.ID FROM Groups g INNER JOIN GroupMembers m ON m.GroupID = g.ID WHERE m.UserID = @p0 AND (g.Rights & @p1) <> 0";
     }
+    internal static string InsertHistorySql()
+    {
+        return "INSERT INTO History (ID, ObjectID, ParentID, DepotID, Action, Version, Name, UserID, Created, Comment) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9)";
+    }
 }

@@ -7,3 +7,13 @@ CREATE TABLE GroupMembers (GroupID uniqueidentifier NOT NULL, UserID uniqueident
 INSERT INTO Users (ID, Login, Name, Description, IsLocked, CanChangePassword, PasswordHash) VALUES ('a0000000-0000-0000-0000-000000000001', 'admin', 'Administrator', NULL, 0, 1, '47DEQpj8HBSa+/TImW+5JCeuQeRkm5NMpJWZG3hSuFU=');
 INSERT INTO Groups (ID, Name, Description, Rights) VALUES ('a0000000-0000-0000-0000-000000000002', 'Administrators', NULL, 511);
 INSERT INTO GroupMembers (GroupID, UserID) VALUES ('a0000000-0000-0000-0000-000000000002', 'a0000000-0000-0000-0000-000000000001');
+
+-- Depots; each has a root folder. DepotAccess lists the users and groups that may use a depot.
+CREATE TABLE Depots (ID uniqueidentifier NOT NULL PRIMARY KEY, Name nvarchar(200) NOT NULL, Description nvarchar(1000) NULL, IsActive bit NOT NULL, RootID uniqueidentifier NOT NULL);
+CREATE TABLE DepotAccess (DepotID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL);
+
+-- The folders of the depots' trees; a root folder has no parent.
+CREATE TABLE Folders (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, FolderType int NOT NULL, SourceID uniqueidentifier NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL);
+
+-- One row a change, of tree objects and of SQL objects alike.
+CREATE TABLE History (ID uniqueidentifier NOT NULL PRIMARY KEY, ObjectID uniqueidentifier NOT NULL, ParentID uniqueidentifier NULL, DepotID uniqueidentifier NULL, Action int NOT NULL, Version int NOT NULL, Name nvarchar(255) NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL);
