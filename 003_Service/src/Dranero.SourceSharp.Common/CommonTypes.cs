@@ -21,8 +21,22 @@ namespace Dranero.SourceSharp.Common
 		public int FileUploadLimit;
 	}
 
+	/// <summary>
+	/// A backup of the whole database: one file in the site's App_Data/backups
+	/// </summary>
 	public class BackupInfo
 	{
+		/// <summary>
+		/// The file's name, which DeleteBackup and RestoreBackup take
+		/// </summary>
+		public string Path;
+		public string Name;
+		public string Description;
+		public DateTime Date;
+		/// <summary>
+		/// The version of the service that made it
+		/// </summary>
+		public string Version;
 	}
 
 	public struct DepotInfoStruct

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 
 using Dranero.SourceSharp.Common.Security;
+using Dranero.SourceSharp.Service;
 using ProviderLoading;
 
 namespace Dranero.SourceSharp.Security
@@ -18,9 +19,13 @@ namespace Dranero.SourceSharp.Security
 		{
 		}
 
+		/// <summary>
+		/// Throws unless the vendor's check accepts the licence
+		/// </summary>
 		public void FromEncoded(Guid id, byte[] data)
 		{
-			throw new NotImplementedException();
+			if (!VendorLicenceCheck.Accepts(id.ToString(), Convert.ToBase64String(data)))
+				throw new ServerFaultException(Strings.LicenceRefusedMessage());
 		}
 
 		#region Data access

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Xml;
+using Xunit;
+
+namespace Backend.Tests
+{
+	[Collection("site")]
+	public class LicenceBackupTests
+	{
+		private readonly SiteFixture _site;
+
+		public LicenceBackupTests(SiteFixture site)
+		{
+			_site = site;
+		}
+
+		[Fact]
+		public void ActivationRequestCarriesItsInputAndNoLicenceIsTaken()
+		{
+			SoapClient client = new SoapClient(_site.Address);
+			client.SignIn("admin", new byte[0]);
+			string request = client.Sealed("PrepareActivationRequest", SoapClient.Xml("name", "Ann <A>"), SoapClient.Xml("company", "Acme & Co")).InnerText;
+			Assert.Contains("<name>Ann &lt;A&gt;</name><company>Acme &amp; Co</company><version>2.1.0.0</version>", request);
+			Assert.Equal("false", client.Sealed("CheckActivation", SoapClient.Xml("name", "Ann"), SoapClient.Xml("company", "Acme"), SoapClient.Xml("data", "AAAA")).InnerText);
+			SoapFault fault = Assert.Throws<SoapFault>(() => client.Sealed("UpdateLicence", SoapClient.Xml("licence", "AAAA")));
+			Assert.Contains("The licence was not accepted", fault.Message);
+		}
+
+		[Fact]
+		public void RestoreBringsTheDatabaseBackAndChecksTheVersion()
+		{
+			SoapClient client = new SoapClient(_site.Address);
+			client.SignIn("admin", new byte[0]);
+			string name = "backup-" + Guid.NewGuid(), depot = "depot-" + Guid.NewGuid();
+			client.Sealed("CreateBackup", SoapClient.Xml("name", name), SoapClient.Xml("description", "before"));
+			string path = null;
+			foreach (XmlElement info in client.Sealed("GetBackupInfo").GetElementsByTagName("BackupInfo", SoapClient.Namespace))
+			{
+				if (info["Name", SoapClient.Namespace].InnerText == name)
+					path = info["Path", SoapClient.Namespace].InnerText;
+			}
+			Action change = () => client.Sealed("CreateDepot", SoapClient.Xml("name", depot), SoapClient.Xml("description", ""), SoapClient.Xml("isActive", true));
+			Func<bool, string> restore = ignore => client.Sealed("RestoreBackup", SoapClient.Xml("path", path), SoapClient.Xml("ignoreVersionCheck", ignore)).InnerXml;
+			Func<string> depots = () => client.Sealed("GetAllDepots").InnerXml;
+
+			change();
+			Assert.Contains(depot, depots());
+			restore(false);
+			Assert.DoesNotContain(depot, depots());
+
+			string file = Path.Combine(_site.Root, "App_Data/backups", path);
+			File.WriteAllText(file, File.ReadAllText(file).Replace("msprop:Version=\"", "msprop:Version=\"0."));
+			change();
+			SoapFault fault = Assert.Throws<SoapFault>(() => restore(false));
+			Assert.Contains("another version", fault.Message);
+			Assert.Contains(depot, depots());
+			restore(true);
+			Assert.DoesNotContain(depot, depots());
+
+			Assert.DoesNotContain(name, client.Sealed("DeleteBackup", SoapClient.Xml("path", path)).InnerXml);
+			Assert.False(File.Exists(file));
+		}
+	}
+}
