@@ -22,17 +22,42 @@ namespace Dranero.SourceSharp.Common.Security
 
 	public class User
 	{
+		public Guid ID;
+		public string Login;
+		public string Name;
+		public string Description;
+		public bool IsLocked;
+		public bool CanChangePassword;
 	}
 
 	public class Group
 	{
+		public Guid ID;
+		public string Name;
+		public string Description;
+		public Rights Rights;
+
+		/// <summary>
+		/// The ids of the users in the group
+		/// </summary>
+		public Guid[] Members;
 	}
 
 	public struct PermissionStruct
 	{
+		public Guid DepotID;
+		public Guid ObjectID;
+		public Guid AccessObjectID;
+		public Rights Rights;
+		public DateTime Modified;
 	}
 
+	/// <summary>
+	/// Rights of a user or group (AccessObjectID)
+	/// </summary>
 	public struct PermissionStructLight
 	{
+		public Guid AccessObjectID;
+		public Rights Rights;
 	}
 }

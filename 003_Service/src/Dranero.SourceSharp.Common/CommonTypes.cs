@@ -27,6 +27,11 @@ namespace Dranero.SourceSharp.Common
 
 	public struct DepotInfoStruct
 	{
+		public Guid ID;
+		public string Name;
+		public string Description;
+		public bool IsActive;
+		public Guid RootID;
 	}
 
 	public struct LockItemStruct

@@ -116,7 +116,11 @@ namespace Dranero.SourceSharp.Security
 			Moved,
 			Copied,
 			Labeled,
-			Branched
+			Branched,
+			/// <summary>
+			/// Settings, members or rights changed
+			/// </summary>
+			Changed
 		}
 
 		/// <summary>

@@ -142,9 +142,12 @@ namespace Dranero.SourceSharp.Security
 			return session == null || session.AccountID == Guid.Empty ? null : session;
 		}
 
+		/// <summary>
+		/// True when the current user may use the depot: a global administrator, or the user or one of their groups is in its access list
+		/// </summary>
 		public bool LoginToDepot(Guid depotID)
 		{
-			throw new NotImplementedException();
+			return Current != null && new LicenseValidator().MayUseDepot(depotID, Current);
 		}
 
 		private static void Store(UserAccount session)

@@ -17,3 +17,6 @@ CREATE TABLE Folders (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniquei
 
 -- One row a change, of tree objects and of SQL objects alike.
 CREATE TABLE History (ID uniqueidentifier NOT NULL PRIMARY KEY, ObjectID uniqueidentifier NOT NULL, ParentID uniqueidentifier NULL, DepotID uniqueidentifier NULL, Action int NOT NULL, Version int NOT NULL, Name nvarchar(255) NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL);
+
+-- Administration: the rights of a user or group (AccessObjectID) on an object of a depot.
+CREATE TABLE Permissions (DepotID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL, AccessObjectID uniqueidentifier NOT NULL, Rights int NOT NULL, Modified datetime NOT NULL);
