@@ -56,30 +56,80 @@ namespace Dranero.SourceSharp.Common.Tree
 		}
 	}
 
+	/// <summary>
+	/// A folder of a depot's tree (ParentID empty for the root)
+	/// </summary>
 	public struct FolderStruct
 	{
+		public Guid ID;
+		public Guid ParentID;
+		public string Name;
+		public bool IsDeleted;
+		public DateTime Modified;
 	}
 
+	/// <summary>
+	/// A file: Version is its latest version; LockedBy is the user who has it checked out (empty when nobody)
+	/// </summary>
 	public struct FileStruct
 	{
+		public Guid ID;
+		public Guid ParentID;
+		public string Name;
+		public int Version;
+		public bool IsDeleted;
+		public DateTime Modified;
+		public Guid LockedBy;
 	}
 
+	/// <summary>
+	/// An object removed for good, from its History row
+	/// </summary>
 	public struct DeletedObj
 	{
+		public Guid ID;
+		public Guid ParentID;
+		public string Name;
+		public DateTime Date;
 	}
 
+	/// <summary>
+	/// An object moved under ParentID, from its History row
+	/// </summary>
 	public struct MoveInfoStruct
 	{
+		public Guid ID;
+		public Guid ParentID;
+		public string Name;
+		public DateTime Date;
 	}
 
 	public struct FolderPropertiesStruct
 	{
 		public static readonly FolderPropertiesStruct Default = new FolderPropertiesStruct();
+		public Guid ID;
+		public Guid ParentID;
+		public Guid DepotID;
+		public string Name;
+		public bool IsDeleted;
+		public DateTime Modified;
+		public Guid UserID;
 	}
 
 	public struct FilePropertiesStruct
 	{
 		public static readonly FilePropertiesStruct Default = new FilePropertiesStruct();
+		public Guid ID;
+		public Guid ParentID;
+		public Guid DepotID;
+		public string Name;
+		public int Version;
+		public int Size;
+		public bool IsDeleted;
+		public DateTime Modified;
+		public Guid UserID;
+		public Guid LockedBy;
+		public DateTime LockDate;
 	}
 
 	public class FileSourceData
@@ -102,8 +152,13 @@ namespace Dranero.SourceSharp.Common.Tree
 		}
 	}
 
+	/// <summary>
+	/// A file and the version that the client holds
+	/// </summary>
 	public struct GetLatestFileInfoStruct
 	{
+		public Guid FileID;
+		public int Version;
 	}
 
 	public struct HistoryEntryStruct

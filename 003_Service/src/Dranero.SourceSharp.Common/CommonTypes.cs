@@ -33,7 +33,16 @@ namespace Dranero.SourceSharp.Common
 	{
 	}
 
+	/// <summary>
+	/// A deleted (restorable) folder or file: when and by whom it was deleted
+	/// </summary>
 	public struct DeletedObjectInfoStruct
 	{
+		public Guid ID;
+		public Guid ParentID;
+		public string Name;
+		public bool IsFolder;
+		public DateTime Date;
+		public Guid UserID;
 	}
 }

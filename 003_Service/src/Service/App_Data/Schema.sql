@@ -17,3 +17,8 @@ CREATE TABLE Folders (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniquei
 
 -- One row a change, of tree objects and of SQL objects alike.
 CREATE TABLE History (ID uniqueidentifier NOT NULL PRIMARY KEY, ObjectID uniqueidentifier NOT NULL, ParentID uniqueidentifier NULL, DepotID uniqueidentifier NULL, Action int NOT NULL, Version int NOT NULL, Name nvarchar(255) NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL);
+
+-- Folders, files and versions: a file's Version is its latest one, LockedBy the user who has it checked out (NULL when nobody);
+-- FileVersions holds every version's content.
+CREATE TABLE Files (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NOT NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL, LockedBy uniqueidentifier NULL, LockDate datetime NULL);
+CREATE TABLE FileVersions (FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Size int NOT NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL, PRIMARY KEY (FileID, Version));
