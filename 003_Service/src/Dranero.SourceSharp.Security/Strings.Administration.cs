@@ -25,7 +25,7 @@ internal sealed partial class Strings
     }
     internal static string DeleteDepotSql()
     {
-        return "DELETE FROM DepotAccess WHERE DepotID = @p0; DELETE FROM Permissions WHERE DepotID = @p0; DELETE FROM Folders WHERE DepotID = @p0; DELETE FROM Depots WHERE ID = @p0";
+        return "DELETE FROM DepotAccess WHERE DepotID = @p0; DELETE FROM Permissions WHERE DepotID = @p0; DELETE FROM Folders WHERE DepotID = @p0; DELETE FROM FileVersions WHERE FileID IN (SELECT ID FROM Files WHERE DepotID = @p0); DELETE FROM Files WHERE DepotID = @p0; DELETE FROM Depots WHERE ID = @p0";
     }
     internal static string SelectDepotAccessSql()
     {
