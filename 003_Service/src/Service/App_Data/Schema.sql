@@ -17,3 +17,12 @@ CREATE TABLE Folders (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniquei
 
 -- One row a change, of tree objects and of SQL objects alike.
 CREATE TABLE History (ID uniqueidentifier NOT NULL PRIMARY KEY, ObjectID uniqueidentifier NOT NULL, ParentID uniqueidentifier NULL, DepotID uniqueidentifier NULL, Action int NOT NULL, Version int NOT NULL, Name nvarchar(255) NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL);
+
+-- SQL projects (issue 9). A label is a SqlProjects row with IsLabel = 1 whose SourceID is the labelled project;
+-- SqlLabelItems keeps the versions its objects had. SqlObjects holds each object's latest Version and lock.
+CREATE TABLE SqlProjects (ID uniqueidentifier NOT NULL PRIMARY KEY, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, SourceID uniqueidentifier NULL, IsLabel bit NOT NULL, IsDeleted bit NOT NULL, Created datetime NOT NULL, UserID uniqueidentifier NOT NULL, Comment ntext NULL);
+CREATE TABLE SqlObjects (ID uniqueidentifier NOT NULL PRIMARY KEY, ProjectID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, ObjectType int NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, LockedBy uniqueidentifier NULL, SourceID uniqueidentifier NULL);
+CREATE TABLE SqlObjectVersions (ObjectID uniqueidentifier NOT NULL, Version int NOT NULL, Owner nvarchar(128) NULL, Text ntext NULL, IsQuotedIdent bit NOT NULL, Created datetime NOT NULL, UserID uniqueidentifier NOT NULL, Comment ntext NULL);
+CREATE TABLE SqlLabelItems (LabelID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL, Version int NOT NULL);
+CREATE TABLE SqlGroups (ID uniqueidentifier NOT NULL PRIMARY KEY, ProjectID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL);
+CREATE TABLE SqlGroupMembers (GroupID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL);
