@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -69,8 +67,7 @@ namespace Backend.Tests
 		{
 			Guid locked = Add("locked", "Trigger", true);
 			string login = Guid.NewGuid().ToString();
-			Process.Start("sqlite3", Path.Combine(_site.Root, "App_Data/SourceSharp.db") + " \"INSERT INTO Users VALUES ('" + Guid.NewGuid()
-				+ "', '" + login + "', NULL, NULL, 0, 1, '47DEQpj8HBSa+/TImW+5JCeuQeRkm5NMpJWZG3hSuFU=')\"").WaitForExit();
+			_admin.Sealed("SaveUser", X("userID", Guid.Empty), X("login", login), X("name", login), X("isLocked", false), X("canChangePassword", true));
 			SoapClient other = new SoapClient(_site.Address);
 			other.SignIn(login, new byte[0]);
 			Refused("locked by another", () => Update(other, locked, 1, false));
