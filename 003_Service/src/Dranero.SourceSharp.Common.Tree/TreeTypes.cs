@@ -14,7 +14,15 @@ namespace Dranero.SourceSharp.Common.Tree
 
 	public enum FolderTypeType
 	{
-		Folder
+		Folder,
+		/// <summary>
+		/// A label node: copies of the files as they were when it was made
+		/// </summary>
+		Label,
+		/// <summary>
+		/// A branch node: copies that go on with their own versions
+		/// </summary>
+		Branch
 	}
 
 	public class DepotNode : ITreeNode
@@ -66,6 +74,7 @@ namespace Dranero.SourceSharp.Common.Tree
 		public string Name;
 		public bool IsDeleted;
 		public DateTime Modified;
+		public FolderTypeType FolderType;
 	}
 
 	/// <summary>

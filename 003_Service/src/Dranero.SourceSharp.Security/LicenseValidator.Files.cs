@@ -366,7 +366,7 @@ namespace Dranero.SourceSharp.Security
 			WriteHistory(ToGuid(item[0]), ToGuid(parentID), ToGuid(item[2]), action, Convert.ToInt32(item[6]), name, null);
 		}
 
-		private void Copy(DataRow item, Guid parentID, Guid depotID)
+		private Guid Copy(DataRow item, Guid parentID, Guid depotID)
 		{
 			Guid id = Guid.NewGuid(), source = ToGuid(item[0]);
 			bool folder = Convert.ToBoolean(item[4]);
@@ -379,6 +379,7 @@ namespace Dranero.SourceSharp.Security
 					Copy(child, id, depotID);
 			}
 			WriteHistory(id, parentID, depotID, HistoryAction.Copied, Convert.ToInt32(item[6]), (string)item[3], null);
+			return id;
 		}
 
 		private void Remove(DataRow item)

@@ -25,3 +25,6 @@ CREATE TABLE Permissions (DepotID uniqueidentifier NOT NULL, ObjectID uniqueiden
 -- FileVersions holds every version's content.
 CREATE TABLE Files (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NOT NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL, LockedBy uniqueidentifier NULL, LockDate datetime NULL);
 CREATE TABLE FileVersions (FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Size int NOT NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL, PRIMARY KEY (FileID, Version));
+
+-- Tree refresh: the folders that RefreshTree sent to a client's refresh, until ConfirmRefresh forgets them.
+CREATE TABLE RefreshFolders (ClientID uniqueidentifier NOT NULL, RefreshID uniqueidentifier NOT NULL, FolderID uniqueidentifier NOT NULL);
