@@ -34,3 +34,6 @@ CREATE TABLE SqlObjectVersions (ObjectID uniqueidentifier NOT NULL, Version int 
 CREATE TABLE SqlLabelItems (LabelID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL, Version int NOT NULL);
 CREATE TABLE SqlGroups (ID uniqueidentifier NOT NULL PRIMARY KEY, ProjectID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL);
 CREATE TABLE SqlGroupMembers (GroupID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL);
+
+-- Tree refresh: the folders that RefreshTree sent to a client's refresh, until ConfirmRefresh forgets them.
+CREATE TABLE RefreshFolders (ClientID uniqueidentifier NOT NULL, RefreshID uniqueidentifier NOT NULL, FolderID uniqueidentifier NOT NULL);
