@@ -38,7 +38,17 @@ namespace Dranero.SourceSharp.Security
 			Run(command =>
 			{
 				using (IDataReader reader = command.ExecuteReader())
-					table.Load(reader);
+				{
+					// rows are copied as they come: a join may repeat a key, which DataTable.Load refuses
+					for (int i = 0; i < reader.FieldCount; i++)
+						table.Columns.Add(table.Columns.Contains(reader.GetName(i)) ? reader.GetName(i) + i : reader.GetName(i), reader.GetFieldType(i));
+					object[] values = new object[reader.FieldCount];
+					while (reader.Read())
+					{
+						reader.GetValues(values);
+						table.Rows.Add(values);
+					}
+				}
 			}, sql, parameters);
 			return table;
 		}
