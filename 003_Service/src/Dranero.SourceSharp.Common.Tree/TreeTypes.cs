@@ -161,7 +161,19 @@ namespace Dranero.SourceSharp.Common.Tree
 		public int Version;
 	}
 
+	/// <summary>
+	/// A change of a folder or a file: Action names it (Created, CheckedIn, Renamed, Moved...), ParentID is the parent after it
+	/// </summary>
 	public struct HistoryEntryStruct
 	{
+		public Guid ObjectID;
+		public Guid ParentID;
+		public string Action;
+		public int Version;
+		public string Name;
+		public Guid UserID;
+		public string Login;
+		public DateTime Date;
+		public string Comment;
 	}
 }

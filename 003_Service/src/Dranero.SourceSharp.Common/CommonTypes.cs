@@ -48,8 +48,16 @@ namespace Dranero.SourceSharp.Common
 		public Guid RootID;
 	}
 
+	/// <summary>
+	/// A checked-out file and the user who holds it
+	/// </summary>
 	public struct LockItemStruct
 	{
+		public Guid FileID;
+		public string FileName;
+		public Guid UserID;
+		public string Login;
+		public DateTime LockDate;
 	}
 
 	/// <summary>

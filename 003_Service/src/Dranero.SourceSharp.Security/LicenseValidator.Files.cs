@@ -225,23 +225,28 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Checks in a new version when clientVersion is the latest one; false when the client is behind
+		/// Checks in a new version when clientVersion is the latest one; false when the client is behind or another user has the file checked out
 		/// </summary>
 		public bool AddFileData(Guid fileID, byte[] data, int clientVersion, string comment, bool unLockAfterCheckIn)
 		{
 			bool added = false;
-			InTransaction(() =>
-			{
-				added = Execute(Strings.UpdateVersionSql(), clientVersion + 1, DateTime.Now, CurrentUserID, fileID, clientVersion) > 0;
-				if (!added)
-					return;
-				AddVersion(fileID, clientVersion + 1, data, comment);
-				if (unLockAfterCheckIn)
-					Execute(Strings.UnlockFileSql(), fileID);
-				DataRow item = Item(fileID);
-				WriteHistory(fileID, ToGuid(item[1]), ToGuid(item[2]), HistoryAction.CheckedIn, clientVersion + 1, (string)item[3], comment);
-			});
+			InTransaction(() => added = CheckIn(fileID, data, clientVersion, comment, unLockAfterCheckIn));
 			return added;
+		}
+
+		/// <summary>
+		/// The check-in of AddFileData, inside a transaction; false when the client is behind or another user has the file checked out
+		/// </summary>
+		private bool CheckIn(Guid fileID, byte[] data, int clientVersion, string comment, bool unLockAfterCheckIn)
+		{
+			if (Execute(Strings.UpdateVersionSql(), clientVersion + 1, DateTime.Now, CurrentUserID, fileID, clientVersion) == 0)
+				return false;
+			AddVersion(fileID, clientVersion + 1, data, comment);
+			if (unLockAfterCheckIn)
+				Execute(Strings.UnlockFileSql(), fileID);
+			DataRow item = Item(fileID);
+			WriteHistory(fileID, ToGuid(item[1]), ToGuid(item[2]), HistoryAction.CheckedIn, clientVersion + 1, (string)item[3], comment);
+			return true;
 		}
 
 		public FileSourceData GetFileVersion(Guid fileID, int version)

@@ -69,7 +69,7 @@ internal sealed partial class Strings
     }
     internal static string UpdateVersionSql()
     {
-        return "UPDATE Files SET Version = @p0, Modified = @p1, UserID = @p2 WHERE ID = @p3 AND Version = @p4";
+        return "UPDATE Files SET Version = @p0, Modified = @p1, UserID = @p2 WHERE ID = @p3 AND Version = @p4" + NotLockedByOthers("@p2");
     }
     internal static string UnlockFileSql()
     {

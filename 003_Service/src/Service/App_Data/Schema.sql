@@ -25,3 +25,7 @@ CREATE TABLE Permissions (DepotID uniqueidentifier NOT NULL, ObjectID uniqueiden
 -- FileVersions holds every version's content.
 CREATE TABLE Files (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NOT NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL, LockedBy uniqueidentifier NULL, LockDate datetime NULL);
 CREATE TABLE FileVersions (FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Size int NOT NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL, PRIMARY KEY (FileID, Version));
+
+-- File transactions: the versions that wait under a transaction id (BeginFileTransaction) until CommitFileTransaction
+-- checks them in; Version is the client's version.
+CREATE TABLE FileTransactions (TranID uniqueidentifier NOT NULL, FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Comment ntext NULL);
