@@ -21,11 +21,11 @@ CREATE TABLE History (ID uniqueidentifier NOT NULL PRIMARY KEY, ObjectID uniquei
 -- Administration: the rights of a user or group (AccessObjectID) on an object of a depot.
 CREATE TABLE Permissions (DepotID uniqueidentifier NOT NULL, ObjectID uniqueidentifier NOT NULL, AccessObjectID uniqueidentifier NOT NULL, Rights int NOT NULL, Modified datetime NOT NULL);
 
+-- File transactions: the versions that wait under a transaction id (BeginFileTransaction) until CommitFileTransaction
+-- checks them in; Version is the client's version.
+CREATE TABLE FileTransactions (TranID uniqueidentifier NOT NULL, FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Comment ntext NULL);
+
 -- Folders, files and versions: a file's Version is its latest one, LockedBy the user who has it checked out (NULL when nobody);
 -- FileVersions holds every version's content.
 CREATE TABLE Files (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NOT NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL, LockedBy uniqueidentifier NULL, LockDate datetime NULL);
 CREATE TABLE FileVersions (FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Size int NOT NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL, PRIMARY KEY (FileID, Version));
-
--- File transactions: the versions that wait under a transaction id (BeginFileTransaction) until CommitFileTransaction
--- checks them in; Version is the client's version.
-CREATE TABLE FileTransactions (TranID uniqueidentifier NOT NULL, FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Comment ntext NULL);
