@@ -68,22 +68,22 @@ namespace Dranero.SourceSharp.Security
 		/// </summary>
 		protected void InTransaction(Action work)
 		{
-			using (_connection = ProviderFactory.DataProvider.Connection)
+			_connection = ProviderFactory.DataProvider.Connection;
+			try
 			{
 				_connection.Open();
 				_transaction = _connection.BeginTransaction();
-				try
-				{
-					work();
-					_transaction.Commit();
-				}
-				finally
-				{
-					_transaction.Dispose();
-					_transaction = null;
-				}
+				work();
+				_transaction.Commit();
 			}
-			_connection = null;
+			finally
+			{
+				if (_transaction != null)
+					_transaction.Dispose();
+				_transaction = null;
+				_connection.Dispose();
+				_connection = null;
+			}
 		}
 
 		private void Run(Action<IDbCommand> action, string sql, object[] parameters)
