@@ -81,6 +81,9 @@ namespace Backend.Tests
 			XmlNodeList folders = _client.Sealed("GetAllFoldersByChildIDs", Guids("childIDs", file, File(_root, "x\\y", "g.txt"))).GetElementsByTagName("Name");
 			Assert.Equal(3, folders.Count);
 			Assert.Equal("y", folders[2].InnerText);
+			Guid label = new Guid(_client.Sealed("LabelFiles", Xml("labelName", "l"), Xml("labelParentID", _root), Xml("srcFolderID", _root), Guids("fileIDs", file), Xml("comment", "")).InnerText);
+			string copy = _client.Sealed("GetLatestVersionForFolder", Xml("folderID", label)).GetElementsByTagName("FileID")[0].InnerText;
+			Assert.Equal("Label", _client.Sealed("GetAllFoldersByChildIDs", Guids("childIDs", new Guid(copy))).GetElementsByTagName("FolderType")[1].InnerText);
 			Assert.Contains("already stands", Refused(() => File(_root, "x/y", "F.TXT")));
 		}
 
@@ -99,6 +102,11 @@ namespace Backend.Tests
 			string moves = _client.Sealed("GetMoveInfo", Xml("depotID", _depot), "<lastUpdate>" + _start + "</lastUpdate>").InnerXml;
 			Assert.Contains(b.ToString(), moves);
 			Assert.Contains(file.ToString(), moves);
+			string other = "files-" + Guid.NewGuid();
+			_client.Sealed("CreateDepot", Xml("name", other), Xml("isActive", true));
+			XmlNode depot = _client.Sealed("GetAllDepots").SelectSingleNode("//*[*='" + other + "']");
+			_client.Sealed("MoveTree", Xml("sourceID", a), Xml("destinationID", depot["RootID"].InnerText));
+			Assert.Equal(depot["ID"].InnerText, _client.Sealed("GetFolderProperties", Xml("folderID", inner)).FirstChild["DepotID"].InnerText);
 		}
 	}
 }

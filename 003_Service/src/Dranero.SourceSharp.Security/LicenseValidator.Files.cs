@@ -114,7 +114,7 @@ namespace Dranero.SourceSharp.Security
 				for (Guid id = ToGuid(Item(childID)[1]); id != Guid.Empty && !folders.Exists(folder => folder.ID == id); )
 				{
 					DataRow row = Row(Strings.SelectFolderSql(), id);
-					folders.Insert(start, new FolderStruct { ID = id, ParentID = ToGuid(row[1]), Name = (string)row[3], IsDeleted = Convert.ToBoolean(row[4]), Modified = (DateTime)row[5] });
+					folders.Insert(start, new FolderStruct { ID = id, ParentID = ToGuid(row[1]), Name = (string)row[3], IsDeleted = Convert.ToBoolean(row[4]), Modified = (DateTime)row[5], FolderType = (FolderTypeType)Convert.ToInt32(row[7]) });
 					id = ToGuid(row[1]);
 				}
 			}
@@ -202,8 +202,10 @@ namespace Dranero.SourceSharp.Security
 				foreach (Guid id in fileIDs)
 				{
 					DataRow item = Item(id);
-					Target(item, dstFolderID);
+					Guid depotID = Target(item, dstFolderID);
 					Change(item, dstFolderID, (string)item[3], Convert.ToBoolean(item[5]), HistoryAction.Moved);
+					if (depotID != ToGuid(item[2]))
+						SetDepot(item, depotID);
 				}
 			});
 		}
@@ -385,6 +387,16 @@ namespace Dranero.SourceSharp.Security
 			}
 			WriteHistory(id, parentID, depotID, HistoryAction.Copied, Convert.ToInt32(item[6]), (string)item[3], null);
 			return id;
+		}
+
+		/// <summary>
+		/// Puts an item and all it holds into another depot
+		/// </summary>
+		private void SetDepot(DataRow item, Guid depotID)
+		{
+			Execute(Strings.MoveToDepotSql(Convert.ToBoolean(item[4])), depotID, item[0]);
+			foreach (DataRow child in Select(Strings.SelectChildrenSql(), item[0]).Rows)
+				SetDepot(child, depotID);
 		}
 
 		private void Remove(DataRow item)

@@ -31,6 +31,10 @@ internal sealed partial class Strings
     {
         return "UPDATE " + Table(folder) + " SET ParentID = @p0, Name = @p1, IsDeleted = @p2, Modified = @p3, UserID = @p4 WHERE ID = @p5";
     }
+    internal static string MoveToDepotSql(bool folder)
+    {
+        return "UPDATE " + Table(folder) + " SET DepotID = @p0 WHERE ID = @p1";
+    }
     internal static string DeleteItemSql(bool folder)
     {
         return "DELETE FROM " + Table(folder) + " WHERE ID = @p0";
@@ -41,7 +45,7 @@ internal sealed partial class Strings
     }
     internal static string SelectFolderSql()
     {
-        return "SELECT ID, ParentID, DepotID, Name, IsDeleted, Modified, UserID FROM Folders WHERE ID = @p0";
+        return "SELECT ID, ParentID, DepotID, Name, IsDeleted, Modified, UserID, FolderType FROM Folders WHERE ID = @p0";
     }
     internal static string CopyFolderSql()
     {
