@@ -37,6 +37,7 @@ namespace Backend.Tests
 		{
 			SoapFault fault = Assert.Throws<SoapFault>(() => new SoapClient(_site.Address).Call("Peek"));
 			Assert.Contains("Your session has expired. Please re-login.", fault.Message);
+			Assert.Throws<System.Net.WebException>(() => SoapClient.Get(_site.Address + "Service.asmx/GetAllUsers"));
 		}
 	}
 }
