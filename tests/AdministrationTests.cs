@@ -33,8 +33,10 @@ namespace Backend.Tests
 			Assert.DoesNotContain(name, admin.Sealed("GetAllDepots").InnerXml);
 			admin.Sealed("UpdateDepot", depot, Xml("name", name + "-2"));
 			Assert.Contains(name + "-2", admin.Sealed("GetDepotInfo").InnerXml);
+			admin.Sealed("CreateSqlProject", depot, Xml("name", "P"));
 			admin.Sealed("DeleteDepot", depot);
 			Assert.DoesNotContain(name, admin.Sealed("GetDepotInfo").InnerXml);
+			Assert.Equal("", admin.Sealed("GetSqlProjects", depot).InnerText);
 		}
 
 		[Fact]

@@ -109,13 +109,14 @@ namespace Dranero.SourceSharp.Security
 				{
 					string[] columns = new string[table.Columns.Count], values = new string[columns.Length];
 					for (int i = 0; i < columns.Length; i++)
-					{
 						columns[i] = table.Columns[i].ColumnName;
-						values[i] = Strings.ParameterName() + i;
-					}
-					string sql = string.Format(Strings.InsertRowSql(), table.TableName, string.Join(Strings.ListSeparator(), columns), string.Join(Strings.ListSeparator(), values));
 					foreach (DataRow row in table.Rows)
-						Execute(sql, row.ItemArray);
+					{
+						// a NULL goes in as a literal: SQL Server takes a NULL parameter as nvarchar, which no image column accepts
+						for (int i = 0; i < columns.Length; i++)
+							values[i] = row.IsNull(i) ? Strings.NullLiteral() : Strings.ParameterName() + i;
+						Execute(string.Format(Strings.InsertRowSql(), table.TableName, string.Join(Strings.ListSeparator(), columns), string.Join(Strings.ListSeparator(), values)), row.ItemArray);
+					}
 				}
 			});
 		}

@@ -25,7 +25,10 @@ internal sealed partial class Strings
     }
     internal static string DeleteDepotSql()
     {
-        return "DELETE FROM DepotAccess WHERE DepotID = @p0; DELETE FROM Permissions WHERE DepotID = @p0; DELETE FROM Folders WHERE DepotID = @p0; DELETE FROM FileVersions WHERE FileID IN (SELECT ID FROM Files WHERE DepotID = @p0); DELETE FROM Files WHERE DepotID = @p0; DELETE FROM Depots WHERE ID = @p0";
+        return "DELETE FROM DepotAccess WHERE DepotID = @p0; DELETE FROM Permissions WHERE DepotID = @p0; DELETE FROM Folders WHERE DepotID = @p0; DELETE FROM FileVersions WHERE FileID IN (SELECT ID FROM Files WHERE DepotID = @p0); DELETE FROM Files WHERE DepotID = @p0; "
+            + "DELETE FROM SqlObjectVersions WHERE ObjectID IN (SELECT ID FROM SqlObjects WHERE ProjectID IN (SELECT ID FROM SqlProjects WHERE DepotID = @p0)); DELETE FROM SqlLabelItems WHERE LabelID IN (SELECT ID FROM SqlProjects WHERE DepotID = @p0); "
+            + "DELETE FROM SqlGroupMembers WHERE GroupID IN (SELECT ID FROM SqlGroups WHERE ProjectID IN (SELECT ID FROM SqlProjects WHERE DepotID = @p0)); DELETE FROM SqlGroups WHERE ProjectID IN (SELECT ID FROM SqlProjects WHERE DepotID = @p0); "
+            + "DELETE FROM SqlObjects WHERE ProjectID IN (SELECT ID FROM SqlProjects WHERE DepotID = @p0); DELETE FROM SqlProjects WHERE DepotID = @p0; DELETE FROM Depots WHERE ID = @p0";
     }
     internal static string SelectDepotAccessSql()
     {

@@ -51,4 +51,8 @@ internal sealed partial class Strings
     {
         return ", ";
     }
+    internal static string NullLiteral()
+    {
+        return "NULL";
+    }
 }
