@@ -38,6 +38,9 @@ namespace Backend.Tests
 			Assert.Equal("proc,view", Texts("GetSqlObjectsByIDAndDate", SoapClient.Guids("objectIDs", _proc, _view), before, X("setText", true)));
 			Guid label = Find(_admin.Sealed("GetSqlProjectLabels", X("projectId", _project)), "L");
 			Assert.Equal("proc", Texts("GetSqlObjects", X("projectID", label), X("type", "StoredProcedure")));
+			_admin.Sealed("DeleteSqlProjectPersistent", X("projectID", label));
+			Assert.Equal("", Texts("GetSqlObjects", X("projectID", label), X("type", "StoredProcedure")));
+			Assert.Equal("0", _admin.Sealed("RestoreSqlProject", X("projectID", label), X("newName", "L")).InnerText);
 			_admin.Sealed("BranchSqlProject", X("sourceProjectId", _project), X("branchName", "B"), X("comment", "c"));
 			_admin.Sealed("CopySqlProject", X("sourceProjectId", _project), X("copyName", "C"), X("comment", "c"));
 			Assert.Equal("proc2", Texts("GetSqlObjects", X("projectID", Find(Projects(), "B")), X("type", "StoredProcedure")));

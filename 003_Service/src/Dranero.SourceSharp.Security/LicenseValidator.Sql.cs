@@ -316,7 +316,8 @@ namespace Dranero.SourceSharp.Security
 			InTransaction(() =>
 			{
 				count = Execute(sql, values);
-				SqlHistory(rowSql, (Guid)values[0], action, null);
+				if (count > 0)
+					SqlHistory(rowSql, (Guid)values[0], action, null);
 			});
 			return count;
 		}

@@ -31,7 +31,7 @@ internal sealed partial class Strings
     {
         return "DELETE FROM SqlObjectVersions WHERE ObjectID IN (SELECT ID FROM SqlObjects WHERE ProjectID = @p0); DELETE FROM SqlObjects WHERE ProjectID = @p0; "
             + "DELETE FROM SqlGroupMembers WHERE GroupID IN (SELECT ID FROM SqlGroups WHERE ProjectID = @p0); DELETE FROM SqlGroups WHERE ProjectID = @p0; "
-            + "DELETE FROM SqlLabelItems WHERE LabelID IN (SELECT ID FROM SqlProjects WHERE SourceID = @p0 AND IsLabel = 1); DELETE FROM SqlProjects WHERE ID = @p0 OR (SourceID = @p0 AND IsLabel = 1)";
+            + "DELETE FROM SqlLabelItems WHERE LabelID = @p0 OR LabelID IN (SELECT ID FROM SqlProjects WHERE SourceID = @p0 AND IsLabel = 1); DELETE FROM SqlProjects WHERE ID = @p0 OR (SourceID = @p0 AND IsLabel = 1)";
     }
     internal static string SelectSqlProjectRowSql()
     {
