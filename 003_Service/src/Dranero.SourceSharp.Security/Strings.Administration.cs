@@ -112,7 +112,7 @@ internal sealed partial class Strings
     }
     internal static string SelectFolderParentSql()
     {
-        return "SELECT COALESCE(ParentID, DepotID) FROM Folders WHERE ID = @p0";
+        return "SELECT COALESCE(ParentID, DepotID) FROM Folders WHERE ID = @p0 UNION SELECT ParentID FROM Files WHERE ID = @p0";
     }
     internal static string SelectUserGroupsSql()
     {
