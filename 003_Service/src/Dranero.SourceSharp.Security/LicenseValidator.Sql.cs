@@ -262,7 +262,7 @@ namespace Dranero.SourceSharp.Security
 		/// </summary>
 		public void UpdateSqlGroup(Guid groupID, string newName, Guid[] objects)
 		{
-			ChangeSqlGroup(groupID, objects, Strings.AddSqlGroupMemberSql(), HistoryAction.CheckedIn, Strings.UpdateSqlGroupSql(), groupID, newName);
+			ChangeSqlGroup(groupID, objects, Strings.AddSqlGroupMemberSql(), HistoryAction.Changed, Strings.UpdateSqlGroupSql(), groupID, newName);
 		}
 
 		public void DeleteSqlGroup(Guid groupID)
@@ -281,12 +281,12 @@ namespace Dranero.SourceSharp.Security
 
 		public void AddSqlGroupMembers(Guid groupID, Guid[] objectIDs)
 		{
-			ChangeSqlGroup(groupID, objectIDs, Strings.AddSqlGroupMemberSql(), HistoryAction.CheckedIn, null);
+			ChangeSqlGroup(groupID, objectIDs, Strings.AddSqlGroupMemberSql(), HistoryAction.Changed, null);
 		}
 
 		public void RemoveSqlGroupMembers(Guid groupID, Guid[] objectIDs)
 		{
-			ChangeSqlGroup(groupID, objectIDs, Strings.RemoveSqlGroupMemberSql(), HistoryAction.CheckedIn, null);
+			ChangeSqlGroup(groupID, objectIDs, Strings.RemoveSqlGroupMemberSql(), HistoryAction.Changed, null);
 		}
 
 		public SqlGroup[] GetSqlGroupsByProjectID(Guid projectID)
