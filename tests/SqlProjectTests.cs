@@ -49,8 +49,8 @@ namespace Backend.Tests
 			_admin.Sealed("DeleteSqlObject", X("objectID", _view));
 			Assert.Equal("", Texts("GetSqlObjects", X("projectID", _project), X("type", "View")));
 			Assert.Equal("view", Texts("GetDeletedSqlObjects", X("projectID", _project)));
-			Assert.Equal("1", _admin.Sealed("RestoreSqlObject", X("objectID", _view), X("newName", "view2")).InnerText);
-			Assert.Contains("view2", _admin.Sealed("GetSqlObjects", X("projectID", _project), X("type", "View")).InnerXml);
+			Assert.Equal("1", _admin.Sealed("RestoreSqlObject", X("objectID", _view), X("newName", "")).InnerText);
+			Assert.Contains("<Name>view</Name>", _admin.Sealed("GetSqlObjects", X("projectID", _project), X("type", "View")).InnerXml);
 			_admin.Sealed("DeleteSqlObjectPersistent", X("objectID", _view));
 			Assert.Equal("proc2", Texts("GetLatestSqlObjects", SoapClient.Guids("objectIDs", _proc, _view), X("type", "View")));
 		}

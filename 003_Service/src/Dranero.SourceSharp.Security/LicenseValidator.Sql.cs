@@ -42,7 +42,7 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Brings a deleted project back under newName (its old name when null); answers 1, or 0 when there is no such project
+		/// Brings a deleted project back under newName (its old name when empty); answers 1, or 0 when there is no such project
 		/// </summary>
 		public int RestoreSqlProject(Guid projectID, string newName)
 		{
@@ -135,7 +135,7 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Brings a deleted object back under newName (its old name when null); answers 1, or 0 when there is no such object
+		/// Brings a deleted object back under newName (its old name when empty); answers 1, or 0 when there is no such object
 		/// </summary>
 		public int RestoreSqlObject(Guid objectID, string newName)
 		{

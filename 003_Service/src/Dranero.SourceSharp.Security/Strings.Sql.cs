@@ -25,7 +25,7 @@ internal sealed partial class Strings
     }
     internal static string UpdateSqlProjectSql()
     {
-        return "UPDATE SqlProjects SET IsDeleted = COALESCE(@p1, IsDeleted), Name = COALESCE(@p2, Name) WHERE ID = @p0";
+        return "UPDATE SqlProjects SET IsDeleted = COALESCE(@p1, IsDeleted), Name = COALESCE(NULLIF(@p2, ''), Name) WHERE ID = @p0";
     }
     internal static string RemoveSqlProjectSql()
     {
@@ -63,7 +63,7 @@ internal sealed partial class Strings
     }
     internal static string UpdateSqlObjectSql()
     {
-        return "UPDATE SqlObjects SET IsDeleted = COALESCE(@p1, IsDeleted), Name = COALESCE(@p2, Name), ProjectID = COALESCE(@p3, ProjectID) WHERE ID = @p0";
+        return "UPDATE SqlObjects SET IsDeleted = COALESCE(@p1, IsDeleted), Name = COALESCE(NULLIF(@p2, ''), Name), ProjectID = COALESCE(@p3, ProjectID) WHERE ID = @p0";
     }
     internal static string CopySqlObjectSql()
     {
