@@ -22,7 +22,8 @@ nohup fastcgi-mono-server4 /applications=/:"$root" /socket=unix:"$run/fastcgi.so
 echo $! > "$run/mono.pid"
 nginx -c "$run/nginx.conf" -g "user root;"
 for i in $(seq 1 120); do
-	curl -sf -o /dev/null "http://127.0.0.1:$port/Default.aspx" && break
+	curl -sf -o /dev/null "http://127.0.0.1:$port/Default.aspx" && echo "http://127.0.0.1:$port/" && exit 0
 	sleep 1
 done
-echo "http://127.0.0.1:$port/"
+echo "the site did not answer; see $run/mono.log" >&2
+exit 1
