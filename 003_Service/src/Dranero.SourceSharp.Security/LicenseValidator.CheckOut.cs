@@ -121,12 +121,10 @@ namespace Dranero.SourceSharp.Security
 
 		/// <summary>
 		/// The history rows of the objects between the dates, newest first, at most maxResult
-		/// (the dates are compared here: DateTime.MaxValue does not fit SQL Server's datetime)
 		/// </summary>
 		private HistoryEntryStruct[] History(List<Guid> ids, DateTime startDate, DateTime endDate, int maxResult)
 		{
-			List<DataRow> rows = Rows(Strings.SelectHistorySql(), ids);
-			rows.RemoveAll(row => (DateTime)row[7] < startDate || (DateTime)row[7] > endDate);
+			List<DataRow> rows = Rows(Strings.SelectHistorySql(), ids, startDate, endDate);
 			rows.Sort((a, b) => ((DateTime)b[7]).CompareTo((DateTime)a[7]));
 			return rows.GetRange(0, Math.Min(maxResult, rows.Count)).ConvertAll(row => new HistoryEntryStruct { ObjectID = ToGuid(row[0]), ParentID = ToGuid(row[1]),
 				Action = ((HistoryAction)Convert.ToInt32(row[2])).ToString(), Version = Convert.ToInt32(row[3]), Name = row[4] as string, UserID = ToGuid(row[5]), Login = row[6] as string,

@@ -25,7 +25,7 @@ internal sealed partial class Strings
     }
     internal static string SelectHistorySql()
     {
-        return "SELECT h.ObjectID, h.ParentID, h.Action, h.Version, h.Name, h.UserID, u.Login, h.Created, h.Comment FROM History h LEFT JOIN Users u ON u.ID = h.UserID WHERE h.ObjectID = @p0";
+        return "SELECT h.ObjectID, h.ParentID, h.Action, h.Version, h.Name, h.UserID, u.Login, h.Created, h.Comment FROM History h LEFT JOIN Users u ON u.ID = h.UserID WHERE h.Created >= @p0 AND h.Created <= @p1 AND h.ObjectID = @p2";
     }
     internal static string SelectLocksSql()
     {
