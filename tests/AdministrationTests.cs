@@ -21,7 +21,7 @@ namespace Backend.Tests
 		{
 			SoapClient admin = SignIn();
 			string name = "depot-" + Guid.NewGuid(), login = "u-" + Guid.NewGuid();
-			Guid depotID = MakeDepot(admin, name), userID = MakeUser(admin, login);
+			Guid depotID = new Guid(admin.CreateDepot(name)["ID"].InnerText), userID = MakeUser(admin, login);
 			string depot = Xml("depotID", depotID);
 			SoapClient user = SignIn(login, Password);
 			Assert.Equal("false", user.Sealed("LoginToDepot", depot).InnerText);
@@ -60,9 +60,9 @@ namespace Backend.Tests
 		public void PermissionsAreSavedLoadedAndInForce()
 		{
 			SoapClient admin = SignIn();
-			string name = "depot-" + Guid.NewGuid();
-			Guid depotID = MakeDepot(admin, name), userID = MakeUser(admin, "u-" + Guid.NewGuid()), groupID = MakeGroup(admin, "Read", userID);
-			string at = Xml("depotID", depotID) + Xml("objectID", Find(admin.Sealed("GetAllDepots"), "Name", name)["RootID"].InnerText);
+			XmlElement depot = admin.CreateDepot("depot-" + Guid.NewGuid());
+			Guid depotID = new Guid(depot["ID"].InnerText), userID = MakeUser(admin, "u-" + Guid.NewGuid()), groupID = MakeGroup(admin, "Read", userID);
+			string at = Xml("depotID", depotID) + Xml("objectID", depot["RootID"].InnerText);
 			string permission = "<PermissionStructLight>" + Xml("AccessObjectID", groupID) + Xml("Rights", "Read CheckOut") + "</PermissionStructLight>";
 			admin.Sealed("SavePermissions", at, "<savePermissions>" + permission + "</savePermissions>");
 			Func<int, string> load = hours => admin.Sealed("LoadPermissions", Xml("parentID", depotID), "<lastUpdate>" + Xml("DateTime", DateTime.Now.AddHours(hours)) + "</lastUpdate>").InnerXml;
@@ -70,7 +70,7 @@ namespace Backend.Tests
 			Assert.DoesNotContain(groupID.ToString(), load(1));
 			Func<string> rights = () => Find(admin.Sealed("LoadCurrentPermissionForUsers", at), "AccessObjectID", userID)["Rights"].InnerText;
 			Assert.Equal("Read CheckOut", rights());
-			Guid file = new Guid(admin.Sealed("AddFileWithPath", Xml("firstParentID", Find(admin.Sealed("GetAllDepots"), "Name", name)["RootID"].InnerText), Xml("path", "a"), Xml("name", "f"), Xml("data", new byte[1]), Xml("comment", ""), Xml("checkOut", false)).InnerText);
+			Guid file = new Guid(admin.Sealed("AddFileWithPath", Xml("firstParentID", depot["RootID"].InnerText), Xml("path", "a"), Xml("name", "f"), Xml("data", new byte[1]), Xml("comment", ""), Xml("checkOut", false)).InnerText);
 			Assert.Equal("Read CheckOut", Find(admin.Sealed("LoadCurrentPermissionForUsers", Xml("objectID", file), Xml("depotID", depotID)), "AccessObjectID", userID)["Rights"].InnerText);
 			admin.Sealed("SavePermissions", at, "<delPermission>" + permission + "</delPermission>");
 			Assert.Equal("Read", rights());
@@ -100,12 +100,6 @@ namespace Backend.Tests
 					return (XmlElement)item.ParentNode;
 			}
 			return null;
-		}
-
-		private static Guid MakeDepot(SoapClient admin, string name)
-		{
-			admin.Sealed("CreateDepot", Xml("name", name), Xml("isActive", true));
-			return new Guid(Find(admin.Sealed("GetAllDepots"), "Name", name)["ID"].InnerText);
 		}
 
 		private static Guid MakeUser(SoapClient admin, string login)

@@ -18,16 +18,9 @@ namespace Backend.Tests
 			_site = site;
 			_admin = new SoapClient(site.Address);
 			_admin.SignIn("admin", new byte[0]);
-			string name = "checkout-" + Guid.NewGuid();
-			_admin.Sealed("CreateDepot", Xml("name", name), Xml("isActive", true));
-			foreach (XmlElement depot in _admin.Sealed("GetAllDepots").GetElementsByTagName("TreeItemStruct"))
-			{
-				if (depot["Name"].InnerText == name)
-				{
-					_depot = new Guid(depot["ID"].InnerText);
-					_root = new Guid(depot["RootID"].InnerText);
-				}
-			}
+			XmlElement depot = _admin.CreateDepot("checkout-" + Guid.NewGuid());
+			_depot = new Guid(depot["ID"].InnerText);
+			_root = new Guid(depot["RootID"].InnerText);
 		}
 
 		private Guid File(Guid parent, string name, bool checkOut = false)

@@ -16,16 +16,9 @@ namespace Backend.Tests
 		{
 			_client = new SoapClient(site.Address);
 			_client.SignIn("admin", new byte[0]);
-			string name = "files-" + Guid.NewGuid();
-			_client.Sealed("CreateDepot", Xml("name", name), Xml("description", ""), Xml("isActive", true));
-			foreach (XmlElement depot in _client.Sealed("GetAllDepots").GetElementsByTagName("TreeItemStruct"))
-			{
-				if (depot["Name"].InnerText == name)
-				{
-					_depot = new Guid(depot["ID"].InnerText);
-					_root = new Guid(depot["RootID"].InnerText);
-				}
-			}
+			XmlElement depot = _client.CreateDepot("files-" + Guid.NewGuid());
+			_depot = new Guid(depot["ID"].InnerText);
+			_root = new Guid(depot["RootID"].InnerText);
 		}
 
 		private Guid Folder(string name, Guid parent)
@@ -102,9 +95,7 @@ namespace Backend.Tests
 			string moves = _client.Sealed("GetMoveInfo", Xml("depotID", _depot), "<lastUpdate>" + _start + "</lastUpdate>").InnerXml;
 			Assert.Contains(b.ToString(), moves);
 			Assert.Contains(file.ToString(), moves);
-			string other = "files-" + Guid.NewGuid();
-			_client.Sealed("CreateDepot", Xml("name", other), Xml("isActive", true));
-			XmlNode depot = _client.Sealed("GetAllDepots").SelectSingleNode("//*[*='" + other + "']");
+			XmlElement depot = _client.CreateDepot("files-" + Guid.NewGuid());
 			_client.Sealed("MoveTree", Xml("sourceID", a), Xml("destinationID", depot["RootID"].InnerText));
 			Assert.Equal(depot["ID"].InnerText, _client.Sealed("GetFolderProperties", Xml("folderID", inner)).FirstChild["DepotID"].InnerText);
 		}

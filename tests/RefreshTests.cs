@@ -16,13 +16,7 @@ namespace Backend.Tests
 		{
 			_client = new SoapClient(site.Address);
 			_client.SignIn("admin", new byte[0]);
-			string name = "refresh-" + Guid.NewGuid();
-			_client.Sealed("CreateDepot", Xml("name", name), Xml("description", ""), Xml("isActive", true));
-			foreach (XmlElement depot in _client.Sealed("GetAllDepots").GetElementsByTagName("TreeItemStruct"))
-			{
-				if (depot["Name"].InnerText == name)
-					_root = new Guid(depot["RootID"].InnerText);
-			}
+			_root = new Guid(_client.CreateDepot("refresh-" + Guid.NewGuid())["RootID"].InnerText);
 		}
 
 		private Guid Folder(string name, Guid parent)

@@ -77,6 +77,15 @@ namespace Backend.Tests
 		}
 
 		/// <summary>
+		/// Makes an active depot; answers its entry of GetAllDepots (ID, Name, RootID)
+		/// </summary>
+		public XmlElement CreateDepot(string name)
+		{
+			Sealed("CreateDepot", Xml("name", name), Xml("description", ""), Xml("isActive", true));
+			return (XmlElement)Sealed("GetAllDepots").SelectSingleNode("//*[*='" + name + "']");
+		}
+
+		/// <summary>
 		/// A call sealed with the session's key; answers the method's response element
 		/// </summary>
 		public XmlElement Sealed(string method, params string[] parameters)
