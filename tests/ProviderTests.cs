@@ -58,6 +58,7 @@ namespace Backend.Tests
 		{
 			App.Data.SqlServerProvider provider = new App.Data.SqlServerProvider();
 			Assert.Equal("'" + new DateTime(1753, 1, 1) + "'", provider.Format(new DateTime(1600, 5, 5)));
+			Assert.Equal(new DateTime(9999, 12, 31, 23, 59, 59, 997), provider.CreateParameter("date", DateTime.MaxValue).Value);
 			Assert.Equal("'" + new Guid("a0000000-0000-0000-0000-000000000001") + "'", provider.Format(new Guid("a0000000-0000-0000-0000-000000000001")));
 			Assert.Equal("2", provider.Format(DayOfWeek.Tuesday));
 			Assert.Equal("@done", provider.CreateParameter("@done", 1).ParameterName);

@@ -99,7 +99,7 @@ namespace Dranero.SourceSharp.Security
 					command.Transaction = _transaction;
 					command.CommandTimeout = int.Parse(System.Configuration.ConfigurationManager.AppSettings[ConfigConstants.CommandTimeoutName()] ?? Strings.DefaultCommandTimeout());
 					for (int i = 0; i < parameters.Length; i++)
-						command.Parameters.Add(ProviderFactory.DataProvider.CreateParameter(Strings.ParameterName() + i, parameters[i] is DateTime ? SqlDate((DateTime)parameters[i]) : parameters[i] ?? DBNull.Value));
+						command.Parameters.Add(ProviderFactory.DataProvider.CreateParameter(Strings.ParameterName() + i, parameters[i] ?? DBNull.Value));
 					action(command);
 				}
 			}
@@ -108,16 +108,6 @@ namespace Dranero.SourceSharp.Security
 				if (_connection == null)
 					connection.Dispose();
 			}
-		}
-
-		private static readonly DateTime MinSqlDate = new DateTime(1753, 1, 1), MaxSqlDate = new DateTime(9999, 12, 31, 23, 59, 59, 997);
-
-		/// <summary>
-		/// The date within SQL Server's datetime range, which DateTime.MinValue and MaxValue (a client's "since ever" and "no end") lie outside of
-		/// </summary>
-		private static DateTime SqlDate(DateTime date)
-		{
-			return date < MinSqlDate ? MinSqlDate : date > MaxSqlDate ? MaxSqlDate : date;
 		}
 
 		protected static Guid ToGuid(object value)

@@ -48,6 +48,9 @@ namespace App.Data
 
 		public IDataParameter CreateParameter(string parameterName, object value)
 		{
+			// a date goes in within SQL Server's datetime range, as Format keeps it
+			if (value is DateTime)
+				value = (DateTime)value < c_min_date_time ? c_min_date_time : (DateTime)value > c_max_date_time ? c_max_date_time : (DateTime)value;
 			// parameter must be named with prepended "@" sign.
 			if (parameterName.Length > 0 && parameterName[0] != '@')
 				return new SqlParameter(
