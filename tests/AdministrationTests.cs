@@ -70,7 +70,7 @@ namespace Backend.Tests
 			Assert.DoesNotContain(groupID.ToString(), load(1));
 			Func<string> rights = () => Find(admin.Sealed("LoadCurrentPermissionForUsers", at), "AccessObjectID", userID)["Rights"].InnerText;
 			Assert.Equal("Read CheckOut", rights());
-			Guid file = new Guid(admin.Sealed("AddFileWithPath", Xml("firstParentID", depot["RootID"].InnerText), Xml("path", "a"), Xml("name", "f"), Xml("data", new byte[1]), Xml("comment", ""), Xml("checkOut", false)).InnerText);
+			Guid file = admin.AddFile(new Guid(depot["RootID"].InnerText), "a", "f", 0, false);
 			Assert.Equal("Read CheckOut", Find(admin.Sealed("LoadCurrentPermissionForUsers", Xml("objectID", file), Xml("depotID", depotID)), "AccessObjectID", userID)["Rights"].InnerText);
 			admin.Sealed("SavePermissions", at, "<delPermission>" + permission + "</delPermission>");
 			Assert.Equal("Read", rights());

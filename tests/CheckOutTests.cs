@@ -23,16 +23,6 @@ namespace Backend.Tests
 			_root = new Guid(depot["RootID"].InnerText);
 		}
 
-		private Guid File(Guid parent, string name, bool checkOut = false)
-		{
-			return new Guid(_admin.Sealed("AddFileWithPath", Xml("firstParentID", parent), Xml("path", ""), Xml("name", name), Xml("data", new byte[] { 1 }), Xml("comment", "one"), Xml("checkOut", checkOut)).InnerText);
-		}
-
-		private static string CheckIn(SoapClient client, Guid file, int version, bool unlock)
-		{
-			return client.Sealed("AddFileData", Xml("fileID", file), Xml("data", new byte[] { 2 }), Xml("clientVersion", version), Xml("comment", "c"), Xml("unLockAfterCheckIn", unlock)).InnerText;
-		}
-
 		private string Property(Guid file, string name)
 		{
 			return _admin.Sealed("GetFileProperties", Xml("fileID", file)).FirstChild[name].InnerText;
@@ -45,10 +35,10 @@ namespace Backend.Tests
 			_admin.Sealed("SaveUser", Xml("userID", Guid.Empty), Xml("login", login), Xml("name", login), Xml("isLocked", false), Xml("canChangePassword", true));
 			SoapClient user = new SoapClient(_site.Address);
 			user.SignIn(login, new byte[0]);
-			Guid file = File(_root, "f", true), free = File(_root, "g");
+			Guid file = _admin.AddFile(_root, "", "f", 1, true), free = _admin.AddFile(_root, "", "g", 1, false);
 			Func<SoapClient, string> checkOut = client => client.Sealed("CheckOutFilesWithCheck", Guids("fileIDs", free, file)).InnerText;
 			Assert.Equal("false", checkOut(user));
-			Assert.Equal("false", CheckIn(user, file, 1, true));
+			Assert.Equal("false", user.CheckIn(file, 1, 2, true));
 			Assert.Equal(Guid.Empty.ToString(), Property(free, "LockedBy"));
 			XmlNodeList locks = _admin.Sealed("GetLockInfo", Xml("depotID", _depot)).GetElementsByTagName("Login");
 			Assert.Equal(1, locks.Count);
@@ -57,16 +47,16 @@ namespace Backend.Tests
 			Assert.Equal("true", checkOut(user));
 			Assert.Equal("false", checkOut(_admin));
 			_admin.Sealed("CheckOutFilesWithoutCheck", Guids("fileIDs", file));
-			Assert.Equal("true", CheckIn(_admin, file, 1, false));
+			Assert.Equal("true", _admin.CheckIn(file, 1, 2, false));
 			Assert.Equal(Admin, Property(file, "LockedBy"));
-			Assert.Equal("true", CheckIn(_admin, file, 2, true));
+			Assert.Equal("true", _admin.CheckIn(file, 2, 2, true));
 			Assert.Equal(Guid.Empty.ToString(), Property(file, "LockedBy"));
 		}
 
 		[Fact]
 		public void TransactionLandsAllVersionsOrNone()
 		{
-			Guid a = File(_root, "a"), b = File(_root, "b");
+			Guid a = _admin.AddFile(_root, "", "a", 1, false), b = _admin.AddFile(_root, "", "b", 1, false);
 			Func<int, int, string> commit = (versionA, versionB) =>
 			{
 				string tran = Xml("tranID", _admin.Sealed("BeginFileTransaction").InnerText);
@@ -88,8 +78,8 @@ namespace Backend.Tests
 		[Fact]
 		public void HistoryOfFileAndTreeIsNewestFirstAndCut()
 		{
-			Guid folder = new Guid(_admin.Sealed("CreateFolder", Xml("name", "h"), Xml("parentID", _root)).InnerText), file = File(folder, "f");
-			CheckIn(_admin, file, 1, true);
+			Guid folder = _admin.CreateFolder("h", _root), file = _admin.AddFile(folder, "", "f", 1, false);
+			_admin.CheckIn(file, 1, 2, true);
 			_admin.Sealed("RenameFile", Xml("fileID", file), Xml("newName", "g"));
 			Func<string, Guid, int, XmlNodeList> history = (method, id, max) => _admin.Sealed(method, Xml("objectID", id), Xml("parentID", Guid.Empty), Xml("maxResult", max)).GetElementsByTagName("Action");
 			XmlNodeList actions = history("GetHistory", file, 10);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using Xunit;
+using static Backend.Tests.SoapClient;
 
 namespace Backend.Tests
 {
@@ -20,10 +21,10 @@ namespace Backend.Tests
 		{
 			SoapClient client = new SoapClient(_site.Address);
 			client.SignIn("admin", new byte[0]);
-			string request = client.Sealed("PrepareActivationRequest", SoapClient.Xml("name", "Ann <A>"), SoapClient.Xml("company", "Acme & Co")).InnerText;
+			string request = client.Sealed("PrepareActivationRequest", Xml("name", "Ann <A>"), Xml("company", "Acme & Co")).InnerText;
 			Assert.Contains("<name>Ann &lt;A&gt;</name><company>Acme &amp; Co</company><version>2.1.0.0</version>", request);
-			Assert.Equal("false", client.Sealed("CheckActivation", SoapClient.Xml("name", "Ann"), SoapClient.Xml("company", "Acme"), SoapClient.Xml("data", "AAAA")).InnerText);
-			SoapFault fault = Assert.Throws<SoapFault>(() => client.Sealed("UpdateLicence", SoapClient.Xml("licence", "AAAA")));
+			Assert.Equal("false", client.Sealed("CheckActivation", Xml("name", "Ann"), Xml("company", "Acme"), Xml("data", "AAAA")).InnerText);
+			SoapFault fault = Assert.Throws<SoapFault>(() => client.Sealed("UpdateLicence", Xml("licence", "AAAA")));
 			Assert.Contains("The licence was not accepted", fault.Message);
 		}
 
@@ -33,15 +34,15 @@ namespace Backend.Tests
 			SoapClient client = new SoapClient(_site.Address);
 			client.SignIn("admin", new byte[0]);
 			string name = "backup-" + Guid.NewGuid(), depot = "depot-" + Guid.NewGuid();
-			client.Sealed("CreateBackup", SoapClient.Xml("name", name), SoapClient.Xml("description", "before"));
+			client.Sealed("CreateBackup", Xml("name", name), Xml("description", "before"));
 			string path = null;
-			foreach (XmlElement info in client.Sealed("GetBackupInfo").GetElementsByTagName("BackupInfo", SoapClient.Namespace))
+			foreach (XmlElement info in client.Sealed("GetBackupInfo").GetElementsByTagName("BackupInfo", Namespace))
 			{
-				if (info["Name", SoapClient.Namespace].InnerText == name)
-					path = info["Path", SoapClient.Namespace].InnerText;
+				if (info["Name", Namespace].InnerText == name)
+					path = info["Path", Namespace].InnerText;
 			}
-			Action change = () => client.Sealed("CreateDepot", SoapClient.Xml("name", depot), SoapClient.Xml("description", ""), SoapClient.Xml("isActive", true));
-			Func<bool, string> restore = ignore => client.Sealed("RestoreBackup", SoapClient.Xml("path", path), SoapClient.Xml("ignoreVersionCheck", ignore)).InnerXml;
+			Action change = () => client.CreateDepot(depot);
+			Func<bool, string> restore = ignore => client.Sealed("RestoreBackup", Xml("path", path), Xml("ignoreVersionCheck", ignore)).InnerXml;
 			Func<string> depots = () => client.Sealed("GetAllDepots").InnerXml;
 
 			change();
@@ -58,7 +59,7 @@ namespace Backend.Tests
 			restore(true);
 			Assert.DoesNotContain(depot, depots());
 
-			Assert.DoesNotContain(name, client.Sealed("DeleteBackup", SoapClient.Xml("path", path)).InnerXml);
+			Assert.DoesNotContain(name, client.Sealed("DeleteBackup", Xml("path", path)).InnerXml);
 			Assert.False(File.Exists(file));
 		}
 	}

@@ -19,16 +19,6 @@ namespace Backend.Tests
 			_root = new Guid(_client.CreateDepot("refresh-" + Guid.NewGuid())["RootID"].InnerText);
 		}
 
-		private Guid Folder(string name, Guid parent)
-		{
-			return new Guid(_client.Sealed("CreateFolder", Xml("name", name), Xml("parentID", parent)).InnerText);
-		}
-
-		private Guid File(Guid parent, string name, byte data)
-		{
-			return new Guid(_client.Sealed("AddFileWithPath", Xml("firstParentID", parent), Xml("path", ""), Xml("name", name), Xml("data", new byte[] { data }), Xml("comment", ""), Xml("checkOut", false)).InnerText);
-		}
-
 		private static string Since(DateTime date)
 		{
 			return "<lastUpdate>" + Xml("DateTime", date) + "</lastUpdate>";
@@ -59,8 +49,8 @@ namespace Backend.Tests
 		[Fact]
 		public void TreeIsRefreshedInPagesThenOnlyWhatChanged()
 		{
-			Folder("d", Folder("e", _root));
-			Guid a = Folder("a", _root), b = Folder("b", a), c = Folder("c", b), f1 = File(a, "f1", 1), f2 = File(b, "f2", 2), f3 = File(c, "f3", 3);
+			_client.CreateFolder("d", _client.CreateFolder("e", _root));
+			Guid a = _client.CreateFolder("a", _root), b = _client.CreateFolder("b", a), c = _client.CreateFolder("c", b), f1 = _client.AddFile(a, "", "f1", 1, false), f2 = _client.AddFile(b, "", "f2", 2, false), f3 = _client.AddFile(c, "", "f3", 3, false);
 			List<string> tree = Pages("RefreshTree", "FolderStruct", Xml("parentID", _root), Since(DateTime.Now.AddDays(-1)), Xml("maxLevel", 3));
 			Assert.Equal(5, tree.Count);
 			Assert.DoesNotContain(c.ToString(), Pages("RefreshTree", "FolderStruct", Xml("parentID", _root), Since(DateTime.Now.AddDays(-1)), Xml("maxLevel", 2)));
@@ -80,16 +70,15 @@ namespace Backend.Tests
 		[Fact]
 		public void LabelsKeepTheirVersionsAndBranchesGoOnAlone()
 		{
-			Guid p = Folder("p", _root), sub = Folder("s", p), file = File(p, "f", 1);
+			Guid p = _client.CreateFolder("p", _root), sub = _client.CreateFolder("s", p), file = _client.AddFile(p, "", "f", 1, false);
 			Guid label = new Guid(_client.Sealed("LabelFolder", Xml("srcFolderID", p), Xml("labelParentID", sub), Xml("labelName", "L1"), Xml("comment", "")).InnerText);
-			Func<Guid, int, byte, string> checkIn = (id, version, data) => _client.Sealed("AddFileData", Xml("fileID", id), Xml("data", new byte[] { data }), Xml("clientVersion", version), Xml("comment", ""), Xml("unLockAfterCheckIn", false)).InnerText;
-			Assert.Equal("true", checkIn(file, 1, 2));
+			Assert.Equal("true", _client.CheckIn(file, 1, 2, false));
 			Assert.Contains("<Version>1</Version><Size>1</Size><Data>AQ==", Latest(label));
 			Guid files = new Guid(_client.Sealed("LabelFiles", Xml("labelName", "L2"), Xml("labelParentID", _root), Xml("srcFolderID", p), Guids("fileIDs", file), Xml("comment", "")).InnerText);
 			Assert.Contains("<Version>2</Version>", Latest(files));
 			Guid branch = new Guid(_client.Sealed("BranchFolder", Xml("srcFolderID", p), Xml("branchParentID", _root), Xml("branchName", "B"), Xml("comment", "")).InnerText);
 			Guid copy = new Guid(((XmlElement)_client.Sealed("GetLatestVersionForFolder", Xml("folderID", branch)).GetElementsByTagName("FileID")[0]).InnerText);
-			Assert.Equal("true", checkIn(copy, 2, 3));
+			Assert.Equal("true", _client.CheckIn(copy, 2, 3, false));
 			Assert.Contains("<Version>2</Version>", _client.Sealed("GetFileInfo", Guids("fileIDs", file)).InnerXml);
 			Assert.Contains("<Version>3</Version>", _client.Sealed("GetFileInfo", Guids("fileIDs", copy)).InnerXml);
 			_client.Sealed("BranchFiles", Guids("fileIDs", file), Xml("dstFolderID", sub), Xml("comment", ""));

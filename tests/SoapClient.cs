@@ -26,7 +26,7 @@ namespace Backend.Tests
 		public static string Xml(string name, object value)
 		{
 			string text = value is byte[] ? Convert.ToBase64String((byte[])value) : value is bool ? value.ToString().ToLower()
-				: value is DateTime ? XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.Unspecified) : SecurityElementEscape(Convert.ToString(value));
+				: value is DateTime ? XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.Unspecified) : System.Security.SecurityElement.Escape(Convert.ToString(value));
 			return "<" + name + ">" + text + "</" + name + ">";
 		}
 
@@ -83,6 +83,27 @@ namespace Backend.Tests
 		{
 			Sealed("CreateDepot", Xml("name", name), Xml("description", ""), Xml("isActive", true));
 			return (XmlElement)Sealed("GetAllDepots").SelectSingleNode("//*[*='" + name + "']");
+		}
+
+		public Guid CreateFolder(string name, Guid parentID)
+		{
+			return new Guid(Sealed("CreateFolder", Xml("name", name), Xml("parentID", parentID)).InnerText);
+		}
+
+		/// <summary>
+		/// Adds a file of one byte in the folders of path under parentID; answers its id
+		/// </summary>
+		public Guid AddFile(Guid parentID, string path, string name, byte data, bool checkOut)
+		{
+			return new Guid(Sealed("AddFileWithPath", Xml("firstParentID", parentID), Xml("path", path), Xml("name", name), Xml("data", new byte[] { data }), Xml("comment", ""), Xml("checkOut", checkOut)).InnerText);
+		}
+
+		/// <summary>
+		/// Checks in a version of one byte; answers AddFileData's true or false
+		/// </summary>
+		public string CheckIn(Guid fileID, int clientVersion, byte data, bool unlock)
+		{
+			return Sealed("AddFileData", Xml("fileID", fileID), Xml("data", new byte[] { data }), Xml("clientVersion", clientVersion), Xml("comment", ""), Xml("unLockAfterCheckIn", unlock)).InnerText;
 		}
 
 		/// <summary>
@@ -169,11 +190,6 @@ namespace Backend.Tests
 			XmlDocument document = new XmlDocument();
 			document.LoadXml(xml);
 			return document;
-		}
-
-		private static string SecurityElementEscape(string text)
-		{
-			return System.Security.SecurityElement.Escape(text);
 		}
 	}
 
