@@ -19,11 +19,11 @@ namespace Backend.Tests
 		[Fact]
 		public void DepotIsListedChangedAndEnteredOnlyWithAccess()
 		{
-			SoapClient admin = SignIn();
+			SoapClient admin = _site.SignIn();
 			string name = "depot-" + Guid.NewGuid(), login = "u-" + Guid.NewGuid();
 			Guid depotID = new Guid(admin.CreateDepot(name)["ID"].InnerText), userID = MakeUser(admin, login);
 			string depot = Xml("depotID", depotID);
-			SoapClient user = SignIn(login, Password);
+			SoapClient user = _site.SignIn(login, Password);
 			Assert.Equal("false", user.Sealed("LoginToDepot", depot).InnerText);
 			admin.Sealed("SaveDepotAccess", depot, Guids("newAccessObjects", userID));
 			Assert.Contains(userID.ToString(), admin.Sealed("GetDepotAccessObjects", depot).InnerXml);
@@ -42,24 +42,24 @@ namespace Backend.Tests
 		[Fact]
 		public void UserAndGroupAreSavedSignedInAndDeleted()
 		{
-			SoapClient admin = SignIn();
+			SoapClient admin = _site.SignIn();
 			string login = "u-" + Guid.NewGuid();
 			Guid userID = MakeUser(admin, login), groupID = MakeGroup(admin, "Read CheckIn", userID);
 			Assert.Contains("A user with this login already exists.", Assert.Throws<SoapFault>(() => MakeUser(admin, "admin")).Message);
-			Assert.Contains("Permission", Assert.Throws<SoapFault>(() => SignIn(login, Password).Sealed("GetAllUsers")).Code);
+			Assert.Contains("Permission", Assert.Throws<SoapFault>(() => _site.SignIn(login, Password).Sealed("GetAllUsers")).Code);
 			XmlElement group = Find(admin.Sealed("GetAllGroups"), "ID", groupID);
 			Assert.Equal("Read CheckIn", group["Rights"].InnerText);
 			Assert.Contains(userID.ToString(), group["Members"].InnerXml);
 			admin.Sealed("DeleteGroup", Xml("groupID", groupID));
 			Assert.DoesNotContain(groupID.ToString(), admin.Sealed("GetAllGroups").InnerXml);
 			Assert.Equal("true", admin.Sealed("DeleteUser", Xml("userID", userID)).InnerText);
-			Assert.Throws<SoapFault>(() => SignIn(login, Password));
+			Assert.Throws<SoapFault>(() => _site.SignIn(login, Password));
 		}
 
 		[Fact]
 		public void PermissionsAreSavedLoadedAndInForce()
 		{
-			SoapClient admin = SignIn();
+			SoapClient admin = _site.SignIn();
 			XmlElement depot = admin.CreateDepot("depot-" + Guid.NewGuid());
 			Guid depotID = new Guid(depot["ID"].InnerText), userID = MakeUser(admin, "u-" + Guid.NewGuid()), groupID = MakeGroup(admin, "Read", userID);
 			string at = Xml("depotID", depotID) + Xml("objectID", depot["RootID"].InnerText);
@@ -79,17 +79,10 @@ namespace Backend.Tests
 		[Fact]
 		public void UploadLimitIsSavedAndReadBack()
 		{
-			SoapClient admin = SignIn();
+			SoapClient admin = _site.SignIn();
 			int limit = int.Parse(admin.Sealed("GetServerOptions").InnerText) + 1024;
 			admin.Sealed("SaveServerOptions", "<newOptions>" + Xml("FileUploadLimit", limit) + "</newOptions>");
-			Assert.Equal(limit.ToString(), SignIn().Sealed("GetServerOptionsForClient").InnerText);
-		}
-
-		private SoapClient SignIn(string login = "admin", byte[] password = null)
-		{
-			SoapClient client = new SoapClient(_site.Address);
-			client.SignIn(login, password ?? new byte[0]);
-			return client;
+			Assert.Equal(limit.ToString(), _site.SignIn().Sealed("GetServerOptionsForClient").InnerText);
 		}
 
 		private static XmlElement Find(XmlElement result, string child, object value)

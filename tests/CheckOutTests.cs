@@ -16,8 +16,7 @@ namespace Backend.Tests
 		public CheckOutTests(SiteFixture site)
 		{
 			_site = site;
-			_admin = new SoapClient(site.Address);
-			_admin.SignIn("admin", new byte[0]);
+			_admin = site.SignIn();
 			XmlElement depot = _admin.CreateDepot("checkout-" + Guid.NewGuid());
 			_depot = new Guid(depot["ID"].InnerText);
 			_root = new Guid(depot["RootID"].InnerText);
@@ -33,8 +32,7 @@ namespace Backend.Tests
 		{
 			string login = "co-" + Guid.NewGuid();
 			_admin.Sealed("SaveUser", Xml("userID", Guid.Empty), Xml("login", login), Xml("name", login), Xml("isLocked", false), Xml("canChangePassword", true));
-			SoapClient user = new SoapClient(_site.Address);
-			user.SignIn(login, new byte[0]);
+			SoapClient user = _site.SignIn(login);
 			Guid file = _admin.AddFile(_root, "", "f", 1, true), free = _admin.AddFile(_root, "", "g", 1, false);
 			Func<SoapClient, string> checkOut = client => client.Sealed("CheckOutFilesWithCheck", Guids("fileIDs", free, file)).InnerText;
 			Assert.Equal("false", checkOut(user));

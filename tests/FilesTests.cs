@@ -14,8 +14,7 @@ namespace Backend.Tests
 
 		public FilesTests(SiteFixture site)
 		{
-			_client = new SoapClient(site.Address);
-			_client.SignIn("admin", new byte[0]);
+			_client = site.SignIn();
 			XmlElement depot = _client.CreateDepot("files-" + Guid.NewGuid());
 			_depot = new Guid(depot["ID"].InnerText);
 			_root = new Guid(depot["RootID"].InnerText);

@@ -19,8 +19,7 @@ namespace Backend.Tests
 		[Fact]
 		public void ActivationRequestCarriesItsInputAndNoLicenceIsTaken()
 		{
-			SoapClient client = new SoapClient(_site.Address);
-			client.SignIn("admin", new byte[0]);
+			SoapClient client = _site.SignIn();
 			string request = client.Sealed("PrepareActivationRequest", Xml("name", "Ann <A>"), Xml("company", "Acme & Co")).InnerText;
 			Assert.Contains("<name>Ann &lt;A&gt;</name><company>Acme &amp; Co</company><version>2.1.0.0</version>", request);
 			Assert.Equal("false", client.Sealed("CheckActivation", Xml("name", "Ann"), Xml("company", "Acme"), Xml("data", "AAAA")).InnerText);
@@ -31,8 +30,7 @@ namespace Backend.Tests
 		[Fact]
 		public void RestoreBringsTheDatabaseBackAndChecksTheVersion()
 		{
-			SoapClient client = new SoapClient(_site.Address);
-			client.SignIn("admin", new byte[0]);
+			SoapClient client = _site.SignIn();
 			string name = "backup-" + Guid.NewGuid(), depot = "depot-" + Guid.NewGuid();
 			client.Sealed("CreateBackup", Xml("name", name), Xml("description", "before"));
 			string path = null;

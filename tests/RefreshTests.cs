@@ -14,8 +14,7 @@ namespace Backend.Tests
 
 		public RefreshTests(SiteFixture site)
 		{
-			_client = new SoapClient(site.Address);
-			_client.SignIn("admin", new byte[0]);
+			_client = site.SignIn();
 			_root = new Guid(_client.CreateDepot("refresh-" + Guid.NewGuid())["RootID"].InnerText);
 		}
 

@@ -17,8 +17,7 @@ namespace Backend.Tests
 		[Fact]
 		public void AdminSignsInMakesSealedCallsAndDisconnects()
 		{
-			SoapClient client = new SoapClient(_site.Address);
-			client.SignIn("admin", new byte[0]);
+			SoapClient client = _site.SignIn();
 			client.Sealed("Peek");
 			client.Sealed("Disconnect");
 			SoapFault fault = Assert.Throws<SoapFault>(() => client.Sealed("Peek"));
@@ -28,7 +27,7 @@ namespace Backend.Tests
 		[Fact]
 		public void WrongPasswordIsRefused()
 		{
-			SoapFault fault = Assert.Throws<SoapFault>(() => new SoapClient(_site.Address).SignIn("admin", Encoding.UTF8.GetBytes("wrong")));
+			SoapFault fault = Assert.Throws<SoapFault>(() => _site.SignIn("admin", Encoding.UTF8.GetBytes("wrong")));
 			Assert.Contains("Invalid login or password.", fault.Message);
 		}
 

@@ -27,6 +27,16 @@ namespace Backend.Tests
 			Address = lines[lines.Length - 1].Trim();
 		}
 
+		/// <summary>
+		/// A client of this site signed in as login
+		/// </summary>
+		public SoapClient SignIn(string login = "admin", byte[] password = null)
+		{
+			SoapClient client = new SoapClient(Address);
+			client.SignIn(login, password ?? new byte[0]);
+			return client;
+		}
+
 		public void Dispose()
 		{
 			Run("stop", Root);

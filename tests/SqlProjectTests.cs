@@ -17,8 +17,7 @@ namespace Backend.Tests
 		public SqlProjectTests(SiteFixture site)
 		{
 			_site = site;
-			_admin = new SoapClient(site.Address);
-			_admin.SignIn("admin", new byte[0]);
+			_admin = site.SignIn();
 			_depot = new Guid(_admin.CreateDepot(Guid.NewGuid().ToString())["ID"].InnerText);
 			_admin.Sealed("CreateSqlProject", Xml("depotID", _depot), Xml("name", "P"));
 			_project = Find(Projects(), "P");
@@ -70,8 +69,7 @@ namespace Backend.Tests
 			Guid locked = Add("locked", "Trigger", true);
 			string login = Guid.NewGuid().ToString();
 			_admin.Sealed("SaveUser", Xml("userID", Guid.Empty), Xml("login", login), Xml("name", login), Xml("isLocked", false), Xml("canChangePassword", true));
-			SoapClient other = new SoapClient(_site.Address);
-			other.SignIn(login, new byte[0]);
+			SoapClient other = _site.SignIn(login);
 			Refused("locked by another", () => Update(other, locked, 1, false));
 			Refused("locked by another", () => other.Sealed("LockSqlObjects", Xml("projectID", _project), Guids("objectIDs", locked), Xml("type", "Trigger")));
 			Update(_admin, locked, 1, false);
