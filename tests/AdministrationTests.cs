@@ -46,6 +46,9 @@ namespace Backend.Tests
 			string login = "u-" + Guid.NewGuid();
 			Guid userID = MakeUser(admin, login), groupID = MakeGroup(admin, "Read CheckIn", userID);
 			Assert.Contains("A user with this login already exists.", Assert.Throws<SoapFault>(() => MakeUser(admin, "admin")).Message);
+			Guid own = Guid.NewGuid();
+			admin.Sealed("SaveUser", Xml("userID", own), Xml("login", login + "-own"), Xml("isLocked", false), Xml("canChangePassword", true));
+			Assert.Equal(own.ToString(), Find(admin.Sealed("GetAllUsers"), "Login", login + "-own")["ID"].InnerText);
 			Assert.Contains("Permission", Assert.Throws<SoapFault>(() => _site.SignIn(login, Password).Sealed("GetAllUsers")).Code);
 			XmlElement group = Find(admin.Sealed("GetAllGroups"), "ID", groupID);
 			Assert.Equal("Read CheckIn", group["Rights"].InnerText);

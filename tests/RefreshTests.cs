@@ -67,6 +67,17 @@ namespace Backend.Tests
 		}
 
 		[Fact]
+		public void TreeMovedFromAnotherDepotIsRefreshedWhole()
+		{
+			Guid f5 = _client.CreateFolder("f5", new Guid(_client.CreateDepot("other-" + Guid.NewGuid())["RootID"].InnerText)), e1 = _client.CreateFolder("e1", f5), file = _client.AddFile(e1, "", "e1.txt", 1, false);
+			DateTime since = DateTime.Now;
+			_client.Sealed("MoveTree", Xml("sourceID", f5), Xml("destinationID", _root));
+			Assert.Contains(e1.ToString(), Pages("RefreshTree", "FolderStruct", Xml("parentID", _root), Since(since), Xml("maxLevel", 0)));
+			Assert.Equal(new List<string> { file.ToString() }, Pages("RefreshGetFilesInfo", "FileStruct"));
+			Assert.Equal(new List<string> { file.ToString() }, Pages("RefreshFiles", "FileStruct", Xml("folderID", e1), Since(since)));
+		}
+
+		[Fact]
 		public void LabelsKeepTheirVersionsAndBranchesGoOnAlone()
 		{
 			Guid p = _client.CreateFolder("p", _root), sub = _client.CreateFolder("s", p), file = _client.AddFile(p, "", "f", 1, false);

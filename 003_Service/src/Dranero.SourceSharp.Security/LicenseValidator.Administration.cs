@@ -112,13 +112,15 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Saves a user; an empty id makes a new one with an empty password. A login that another user has is refused
+		/// Saves a user; an empty or unknown id makes a new one with an empty password. A login that another user has is refused
 		/// </summary>
 		public void SaveUser(Guid userID, string login, string name, string description, bool isLocked, bool canChangePassword)
 		{
 			if (Select(Strings.SelectOtherLoginSql(), login, userID).Rows.Count > 0)
 				throw new ServerFaultException(Strings.LoginTakenMessage());
-			Execute(userID == Guid.Empty ? Strings.InsertUserSql() : Strings.UpdateUserSql(), userID == Guid.Empty ? Guid.NewGuid() : userID, login, name, description, isLocked, canChangePassword, HashPassword(null));
+			object[] values = { userID == Guid.Empty ? Guid.NewGuid() : userID, login, name, description, isLocked, canChangePassword, HashPassword(null) };
+			if (userID == Guid.Empty || Execute(Strings.UpdateUserSql(), values) == 0)
+				Execute(Strings.InsertUserSql(), values);
 		}
 
 		/// <summary>

@@ -390,11 +390,11 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Puts an item and all it holds into another depot
+		/// Puts an item and all it holds into another depot, changed now
 		/// </summary>
 		private void SetDepot(DataRow item, Guid depotID)
 		{
-			Execute(Strings.MoveToDepotSql(Convert.ToBoolean(item[4])), depotID, item[0]);
+			Execute(Strings.MoveToDepotSql(Convert.ToBoolean(item[4])), depotID, item[0], DateTime.Now);
 			foreach (DataRow child in Select(Strings.SelectChildrenSql(), item[0]).Rows)
 				SetDepot(child, depotID);
 		}

@@ -33,7 +33,7 @@ internal sealed partial class Strings
     }
     internal static string MoveToDepotSql(bool folder)
     {
-        return "UPDATE " + Table(folder) + " SET DepotID = @p0 WHERE ID = @p1";
+        return "UPDATE " + Table(folder) + " SET DepotID = @p0, Modified = @p2 WHERE ID = @p1";
     }
     internal static string DeleteItemSql(bool folder)
     {
