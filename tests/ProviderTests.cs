@@ -57,7 +57,11 @@ namespace Backend.Tests
 		public void SqlServerProviderKeepsDatesInSqlServerRange()
 		{
 			App.Data.SqlServerProvider provider = new App.Data.SqlServerProvider();
-			Assert.Equal("'" + new DateTime(1753, 1, 1) + "'", provider.Format(new DateTime(1600, 5, 5)));
+			Assert.Equal("'17530101 00:00:00.000'", provider.Format(new DateTime(1600, 5, 5)));
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Assert.Equal("'20260304 13:05:06.007' 1.5", provider.Format(new DateTime(2026, 3, 4, 13, 5, 6, 7)) + " " + provider.Format(1.5));
+			System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 			Assert.Equal(new DateTime(9999, 12, 31, 23, 59, 59, 997), provider.CreateParameter("date", DateTime.MaxValue).Value);
 			Assert.Equal("'" + new Guid("a0000000-0000-0000-0000-000000000001") + "'", provider.Format(new Guid("a0000000-0000-0000-0000-000000000001")));
 			Assert.Equal("2", provider.Format(DayOfWeek.Tuesday));

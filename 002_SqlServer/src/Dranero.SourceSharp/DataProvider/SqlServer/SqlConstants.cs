@@ -29,4 +29,9 @@ internal static class SqlLiterals
     {
         return "";
     }
+
+    internal static string DateTimeFormat()
+    {
+        return "yyyyMMdd HH:mm:ss.fff";
+    }
 }

@@ -116,7 +116,7 @@ namespace App.Data
 					__datetimeval = c_min_date_time;
 				if (__datetimeval > c_max_date_time)
 					__datetimeval = c_max_date_time;
-				return string.Concat(c_.Quote(), __datetimeval.ToString(), c_.Quote());
+				return string.Concat(c_.Quote(), __datetimeval.ToString(c_.DateTimeFormat(), System.Globalization.CultureInfo.InvariantCulture), c_.Quote());
 			}
 			else if (__type == typeof(System.Guid))
 				return string.Concat(c_.Quote(), propertyValue.ToString(), c_.Quote());
@@ -138,7 +138,7 @@ namespace App.Data
 				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt64) return ((ulong)propertyValue).ToString();
 			}
 
-			return propertyValue.ToString();
+			return System.Convert.ToString(propertyValue, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		#endregion
