@@ -88,8 +88,8 @@ namespace Dranero.SourceSharp.Service
             {
                 if (text[i] < ' ' && text[i] != '\r' && text[i] != '\n' && text[i] != '\t')
                 {
-                    result.Append((int)text[i]);
 					result.Append(Strings.EscapePrefix());
+                    result.Append((int)text[i]);
                 }
                 else
                 {
@@ -150,7 +150,7 @@ namespace Dranero.SourceSharp.Service
 
 					throw new SoapException(
 						Strings.ServerErrorMessage(),
-						SoapException.ClientFaultCode,
+						SoapException.ServerFaultCode,
 						HttpContext.Current.Request.Url.AbsoluteUri,
 						detail,
 						new Exception(BuildErrorReport(error)));

@@ -2256,8 +2256,9 @@ namespace Dranero.SourceSharp.Service
 			{
 				man.CheckOutFilesWithoutCheck(fileIDs);
 			}
-			catch
+			catch(Exception e)
 			{
+				ServiceException.ThrowSoapException(e);
 			}
 
 		}
