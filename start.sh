@@ -1,17 +1,17 @@
 #!/usr/bin/env bash
 # Starts the site on 127.0.0.1: fastcgi-mono-server4 behind nginx, with a fresh SQLite database
 # made from App_Data/Schema.sql where none exists. Prints the site's address.
-#   ./start.sh [port] [webroot]     start (port 8080, webroot 003_Service/src/Service)
+#   ./start.sh [port] [webroot]     start (port 8080, webroot src/Dranero.SourceSharp/Service)
 #   ./start.sh stop [webroot]       stop
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 if [ "$1" = stop ]; then
-	run=$(cd "${2:-$here/003_Service/src/Service}" && pwd)/App_Data/run
+	run=$(cd "${2:-$here/src/Dranero.SourceSharp/Service}" && pwd)/App_Data/run
 	for pid in "$run"/*.pid; do [ -f "$pid" ] && kill "$(cat "$pid")" 2>/dev/null || true; rm -f "$pid"; done
 	exit 0
 fi
 port=${1:-8080}
-root=$(cd "${2:-$here/003_Service/src/Service}" && pwd)
+root=$(cd "${2:-$here/src/Dranero.SourceSharp/Service}" && pwd)
 run=$root/App_Data/run
 [ -f "$root/bin/Dranero.SourceSharp.Service.dll" ] || dotnet build "$here/Backend.sln" -v q
 mkdir -p "$run"

@@ -18,7 +18,7 @@ namespace Backend.Tests
 
 		public SiteFixture()
 		{
-			Copy(Path.Combine(Repository, "003_Service/src/Service"), Root);
+			Copy(Path.Combine(Repository, "src/Dranero.SourceSharp/Service"), Root);
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;

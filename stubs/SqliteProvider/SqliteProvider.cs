@@ -1,4 +1,4 @@
-// Stand-in for the SQL Server data provider (002_SqlServer), which needs a SQL Server that this
+// Stand-in for the SQL Server data provider (src/App.Data), which needs a SQL Server that this
 // machine cannot have. It implements ProviderLoading.ICacheStore over SQLite (Mono.Data.Sqlite, part
 // of Mono); appSettings ConnectionString names the SQLite file, relative to the site's folder.
 using System;
