@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 
 using ProviderLoading;
 
-using c_ = SqlLiterals;
-
 namespace App.Data
 {
 	public partial class SqlServerProvider : ICacheStore, IValueFormatter, ICacheRegion
@@ -14,16 +12,12 @@ namespace App.Data
 		#region Instantiation
 
 		public SqlServerProvider()
-			: base()
 		{
-			this._scriptName = c_.Empty();
+			this._scriptName = SqlLiterals.Empty();
 		}
 
 		private SqlServerProvider(string scriptName)
-			: base()
 		{
-			this._scriptName = c_.Empty();
-			this._queryParameters = new System.Collections.ArrayList();
 			this._scriptName = scriptName;
 		}
 		#endregion
@@ -50,18 +44,18 @@ namespace App.Data
 		{
 			// a date goes in within SQL Server's datetime range, as Format keeps it
 			if (value is DateTime)
-				value = (DateTime)value < c_min_date_time ? c_min_date_time : (DateTime)value > c_max_date_time ? c_max_date_time : (DateTime)value;
+				value = (DateTime)value < MinDateTime ? MinDateTime : (DateTime)value > MaxDateTime ? MaxDateTime : (DateTime)value;
 			// parameter must be named with prepended "@" sign.
 			if (parameterName.Length > 0 && parameterName[0] != '@')
 				return new SqlParameter(
-					string.Concat(c_.ParameterPrefix(), parameterName), value);
+					string.Concat(SqlLiterals.ParameterPrefix(), parameterName), value);
 			else
 				return new SqlParameter(parameterName, value);
 		}
 
 		public string ProviderName
 		{
-			get { return c_.ProviderDescription(); }
+			get { return SqlLiterals.ProviderDescription(); }
 		}
 
 		public ICacheRegion GetRegion(string scriptModule)
@@ -88,7 +82,6 @@ namespace App.Data
 			this._queryParameters.Clear();
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public string Key
 		{
 			get
@@ -97,7 +90,6 @@ namespace App.Data
 			}
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
 		public System.Collections.IList Items
 		{
 			get
@@ -108,34 +100,34 @@ namespace App.Data
 
 		public string Format(object propertyValue)
 		{
-			System.Type __type = propertyValue.GetType();
-			if (__type == typeof(System.DateTime))
+			System.Type type = propertyValue.GetType();
+			if (type == typeof(System.DateTime))
 			{
-				System.DateTime __datetimeval = (System.DateTime)propertyValue;
-				if (__datetimeval < c_min_date_time)
-					__datetimeval = c_min_date_time;
-				if (__datetimeval > c_max_date_time)
-					__datetimeval = c_max_date_time;
-				return string.Concat(c_.Quote(), __datetimeval.ToString(c_.DateTimeFormat(), System.Globalization.CultureInfo.InvariantCulture), c_.Quote());
+				System.DateTime dateTime = (System.DateTime)propertyValue;
+				if (dateTime < MinDateTime)
+					dateTime = MinDateTime;
+				if (dateTime > MaxDateTime)
+					dateTime = MaxDateTime;
+				return string.Concat(SqlLiterals.Quote(), dateTime.ToString(SqlLiterals.DateTimeFormat(), System.Globalization.CultureInfo.InvariantCulture), SqlLiterals.Quote());
 			}
-			else if (__type == typeof(System.Guid))
-				return string.Concat(c_.Quote(), propertyValue.ToString(), c_.Quote());
-			else if (__type == typeof(bool))
+			else if (type == typeof(System.Guid))
+				return string.Concat(SqlLiterals.Quote(), propertyValue.ToString(), SqlLiterals.Quote());
+			else if (type == typeof(bool))
 				return ((bool)propertyValue) ? "1" : "0";
-			else if (__type == typeof(string))
-				return string.Concat(c_.NationalQuoteOpen(),
-					((string)propertyValue).Replace(c_.Quote(), c_.EscapedQuote()), c_.Quote());
-			else if (__type.IsSubclassOf(typeof(System.Enum)))
+			else if (type == typeof(string))
+				return string.Concat(SqlLiterals.NationalQuoteOpen(),
+					((string)propertyValue).Replace(SqlLiterals.Quote(), SqlLiterals.EscapedQuote()), SqlLiterals.Quote());
+			else if (type.IsSubclassOf(typeof(System.Enum)))
 			{
-				System.IConvertible __underlyingtype = propertyValue as System.IConvertible;
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.Byte) return ((byte)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int16) return ((short)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int32) return ((int)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.Int64) return ((long)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.SByte) return ((sbyte)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt16) return ((ushort)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt32) return ((uint)propertyValue).ToString();
-				if (__underlyingtype.GetTypeCode() == System.TypeCode.UInt64) return ((ulong)propertyValue).ToString();
+				System.IConvertible convertible = propertyValue as System.IConvertible;
+				if (convertible.GetTypeCode() == System.TypeCode.Byte) return ((byte)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.Int16) return ((short)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.Int32) return ((int)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.Int64) return ((long)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.SByte) return ((sbyte)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.UInt16) return ((ushort)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.UInt32) return ((uint)propertyValue).ToString();
+				if (convertible.GetTypeCode() == System.TypeCode.UInt64) return ((ulong)propertyValue).ToString();
 			}
 
 			return System.Convert.ToString(propertyValue, System.Globalization.CultureInfo.InvariantCulture);

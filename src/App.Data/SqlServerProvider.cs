@@ -5,8 +5,8 @@ namespace App.Data
 	public partial class SqlServerProvider
 	{
 		// SQL Server's datetime range
-		private static readonly DateTime c_min_date_time = new DateTime(1753, 1, 1);
-		private static readonly DateTime c_max_date_time = new DateTime(9999, 12, 31, 23, 59, 59, 997);
+		private static readonly DateTime MinDateTime = new DateTime(1753, 1, 1);
+		private static readonly DateTime MaxDateTime = new DateTime(9999, 12, 31, 23, 59, 59, 997);
 
 		private string _scriptName;
 		private System.Collections.IList _queryParameters = new System.Collections.ArrayList();
