@@ -95,7 +95,7 @@ namespace Dranero.SourceSharp.Service
 
 		private bool WriteException(Exception err)
 		{
-			bool rt_val = false;
+			bool handled = false;
 
 			try
 			{
@@ -120,22 +120,17 @@ namespace Dranero.SourceSharp.Service
                     }
 					if (_factoryType != null)
 					{
-					    object oRespons = false;
-                        object oTrue = null;
-                        object oSession = null;
-                        object oRetVal = System.Activator.CreateInstance(_factoryType);
+                        object factory = System.Activator.CreateInstance(_factoryType);
                         if (_createMethod != null && _serviceType != null)
                         {
-                            oTrue = oRespons;
-                            oRetVal = _createMethod.Invoke(oRetVal, new object[]{_serviceType, System.Web.HttpContext.Current, this.Request, this.Response, oTrue});
+                            object protocol = _createMethod.Invoke(factory, new object[]{_serviceType, System.Web.HttpContext.Current, this.Request, this.Response, false});
 
-                            if (oRetVal != null)
+                            if (protocol != null)
                             {
-                                Type rType = oRetVal.GetType();
-                                oSession = rType.InvokeMember(Strings.WriteExceptionMethodName(), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, oRetVal, new object[]{err, this.Response.OutputStream});
-                                if ((oSession != null) && (bool)oSession)
+                                object written = protocol.GetType().InvokeMember(Strings.WriteExceptionMethodName(), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, protocol, new object[]{err, this.Response.OutputStream});
+                                if ((written != null) && (bool)written)
                                 {
-                                    rt_val = true;
+                                    handled = true;
                                     Server.ClearError();
                                     Response.Flush();
                                     Response.End();
@@ -147,7 +142,7 @@ namespace Dranero.SourceSharp.Service
 			}
             catch { }
 
-			return rt_val;
+			return handled;
 		}
 	}
 }
