@@ -55,11 +55,11 @@ namespace ProviderLoading
 			System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFrom(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, (System.AppDomain.CurrentDomain.SetupInformation.PrivateBinPath ?? ConfigConstants.EmptyPath()), configItem));
 			foreach (Type type in assembly.GetTypes())
 			{
-				if (type.IsClass == true)
+				if (type.IsClass)
 				{
-					foreach (Type c in type.GetInterfaces())
+					foreach (Type interfaceType in type.GetInterfaces())
 					{
-						if (c == typeof(ICacheStore))
+						if (interfaceType == typeof(ICacheStore))
 						{
 							dataProvider = (ICacheStore)assembly.CreateInstance(type.FullName);
 							return; 

@@ -16,21 +16,21 @@ namespace Dranero.SourceSharp.Security
 		}
 
 		/// <summary>
-		/// Encrypts a key for the owner of a public key
+		/// Encrypts data, such as a key, for the owner of a public key
 		/// </summary>
-		public byte[] GetCryptedSettingskey(byte[] key, string publicKeyXml)
+		public byte[] Encrypt(byte[] data, string publicKeyXml)
 		{
 			using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
 			{
 				rsa.FromXmlString(publicKeyXml);
-				return rsa.Encrypt(key, true);
+				return rsa.Encrypt(data, true);
 			}
 		}
 
 		/// <summary>
-		/// Decrypts a key with a private key
+		/// Decrypts data with a private key
 		/// </summary>
-		public byte[] ReadCryptedSettingskey(byte[] data, string keyXml)
+		public byte[] Decrypt(byte[] data, string keyXml)
 		{
 			using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
 			{

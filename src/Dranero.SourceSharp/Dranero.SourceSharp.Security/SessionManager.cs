@@ -42,14 +42,13 @@ namespace Dranero.SourceSharp.Security
 		public Guid BeginLogin(string publicKey, bool isGlobalAdmin)
 		{
 			UserAccount session = new UserAccount();
-			session.UserID = Guid.NewGuid();
+			session.SessionID = Guid.NewGuid();
 			session.RegisterServerTime = DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
-			session.Login = _serverKey.ToXmlString(false);
-			session.UserPassword = KeyExchange.NewKey();
-			session.UserPublicKey = session.UserPassword;
+			session.ServerPublicKey = _serverKey.ToXmlString(false);
+			session.AnswerKey = KeyExchange.NewKey();
 			session.IsGlobalAdmin = isGlobalAdmin;
 			Store(session);
-			return session.UserID;
+			return session.SessionID;
 		}
 
 		/// <summary>
@@ -62,7 +61,7 @@ namespace Dranero.SourceSharp.Security
 				return Guid.Empty;
 			session.AccountID = userID;
 			session.AccessDateTime = DateTime.Now;
-			session.UserPlugins = KeyExchange.NewKey();
+			session.SessionKey = KeyExchange.NewKey();
 			session.IsGlobalAdmin = new LicenseValidator().IsGlobalAdministrator(userID);
 			return sessionID;
 		}
@@ -122,7 +121,7 @@ namespace Dranero.SourceSharp.Security
 		public void Logout()
 		{
 			if (Current != null)
-				Logout(Current.UserID);
+				Logout(Current.SessionID);
 		}
 
 		/// <summary>
@@ -133,7 +132,7 @@ namespace Dranero.SourceSharp.Security
 			UserAccount session;
 			try
 			{
-				session = GetClient(new Guid(new KeyExchange().ReadCryptedSettingskey(token, LocalPublicKey)));
+				session = GetClient(new Guid(new KeyExchange().Decrypt(token, LocalPublicKey)));
 			}
 			catch (Exception)
 			{
@@ -152,10 +151,10 @@ namespace Dranero.SourceSharp.Security
 
 		private static void Store(UserAccount session)
 		{
-			session.Stamp.Id = session.UserID;
+			session.Stamp.Id = session.SessionID;
 			session.Stamp.Time = DateTime.Now;
 			lock (_sessions)
-				_sessions[session.UserID] = session;
+				_sessions[session.SessionID] = session;
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Dranero.SourceSharp.Security
 		/// <summary>
 		/// The session's id
 		/// </summary>
-		public Guid UserID;
+		public Guid SessionID;
 
 		/// <summary>
 		/// The signed-in user's id; empty while the session is pending
@@ -20,7 +20,7 @@ namespace Dranero.SourceSharp.Security
 		/// <summary>
 		/// The server's public key XML
 		/// </summary>
-		public string Login;
+		public string ServerPublicKey;
 
 		/// <summary>
 		/// The server time when the session opened, the salt of the password proof
@@ -32,9 +32,7 @@ namespace Dranero.SourceSharp.Security
 		/// <summary>
 		/// The key of the sign-in's first answer
 		/// </summary>
-		public byte[] UserPassword;
-
-		public byte[] UserPublicKey;
+		public byte[] AnswerKey;
 
 		/// <summary>
 		/// When the session went live
@@ -44,7 +42,7 @@ namespace Dranero.SourceSharp.Security
 		/// <summary>
 		/// The session key that seals every later call
 		/// </summary>
-		public byte[] UserPlugins;
+		public byte[] SessionKey;
 
 		/// <summary>
 		/// The session id and the time of its last use

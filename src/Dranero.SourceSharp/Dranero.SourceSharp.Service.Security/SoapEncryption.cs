@@ -113,11 +113,11 @@ namespace Dranero.SourceSharp.Service.Security
 			{
 				XmlNode token = document.SelectSingleNode(Strings.TokenXPath());
 				if (token != null)
-					token.InnerText = Convert.ToBase64String(session.UserID.ToByteArray());
+					token.InnerText = Convert.ToBase64String(session.SessionID.ToByteArray());
 			}
 			XmlNode body = GetBody(document);
 			if (session != null && body != null && (_modes.Decrypt & DecryptMode.FullRequest) != 0 && body.InnerText.Trim().Length > 0)
-				body.InnerXml = new AsymetricEncryption().Decrypt(Convert.FromBase64String(body.InnerText.Trim()), session.UserPlugins);
+				body.InnerXml = new AsymetricEncryption().Decrypt(Convert.FromBase64String(body.InnerText.Trim()), session.SessionKey);
 			_messageStream.SetLength(0);
 			Save(document, _messageStream);
 			_messageStream.Position = 0;
@@ -134,7 +134,7 @@ namespace Dranero.SourceSharp.Service.Security
 				document.Load(_messageStream);
 				XmlNode body = GetBody(document);
 				if (body != null)
-					body.InnerText = Convert.ToBase64String(new AsymetricEncryption().Encrypt(body.InnerXml, session.UserPlugins));
+					body.InnerText = Convert.ToBase64String(new AsymetricEncryption().Encrypt(body.InnerXml, session.SessionKey));
 				Save(document, _wireStream);
 			}
 			else

@@ -97,10 +97,10 @@ namespace Dranero.SourceSharp.Service
 				xtw.WriteStartElement(Strings.RootElementName());
 
 				xtw.WriteStartElement(Strings.SessionIdName());
-				xtw.WriteString(user.UserID.ToString());
+				xtw.WriteString(user.SessionID.ToString());
 				xtw.WriteEndElement();
 				xtw.WriteStartElement(Strings.PublicKeyName());
-				xtw.WriteString(user.Login);
+				xtw.WriteString(user.ServerPublicKey);
 				xtw.WriteEndElement();
 				xtw.WriteStartElement(Strings.SaltName());
 				xtw.WriteString(user.RegisterServerTime);
@@ -118,10 +118,10 @@ namespace Dranero.SourceSharp.Service
 				KeyExchange.SetSecureChannelEstablished(true);
 
                 // dec send's encoded user UserSettings & Key 
-				dec=new KeyExchange().GetCryptedSettingskey(user.UserPassword,userPublicKey);
+				dec=new KeyExchange().Encrypt(user.AnswerKey,userPublicKey);
 
 				// return encoded stringData
-				return new AsymetricEncryption().Encrypt(sw.ToString(),user.UserPublicKey);
+				return new AsymetricEncryption().Encrypt(sw.ToString(),user.AnswerKey);
 			}
 			catch(Exception e)
 			{
@@ -137,7 +137,7 @@ namespace Dranero.SourceSharp.Service
 			SessionManager authManager=new SessionManager();
 
             KeyExchange.SetSecureChannelEstablished(true);
-			byte[] key1=new KeyExchange().ReadCryptedSettingskey(dec,SessionManager.LocalPublicKey);
+			byte[] key1=new KeyExchange().Decrypt(dec,SessionManager.LocalPublicKey);
 
 			AsymetricEncryption asymetric=new AsymetricEncryption();
 			string xml=asymetric.Decrypt(@in,key1);
@@ -148,8 +148,8 @@ namespace Dranero.SourceSharp.Service
 			bool result=false;
 			string userName=Strings.EmptyText();
 
-			Guid ID=Guid.Empty,
-					userSettingsID=Guid.Empty;
+			Guid userID=Guid.Empty,
+					sessionID=Guid.Empty;
 
 			try
 			{
@@ -158,18 +158,18 @@ namespace Dranero.SourceSharp.Service
 
 				if(n!=null)
 				{
-					userSettingsID=new Guid(n.InnerText);
+					sessionID=new Guid(n.InnerText);
 
-					n=doc.SelectSingleNode(Strings.LicenseXPath());
+					n=doc.SelectSingleNode(Strings.LoginXPath());
 					if(n!=null)
 					{
 						userName=n.InnerText;
 						n=doc.SelectSingleNode(Strings.HashXPath());
 						if(n!=null)
 						{
-							byte[] buffer=Convert.FromBase64String(n.InnerText);
+							byte[] proof=Convert.FromBase64String(n.InnerText);
 
-							result=authManager.LoginClient(userSettingsID,userName,buffer,out ID);
+							result=authManager.LoginClient(sessionID,userName,proof,out userID);
 						}
 					}
 				}
@@ -181,7 +181,7 @@ namespace Dranero.SourceSharp.Service
 			
 			if(result && userName.Length>0)
 			{
-				Guid clientID=authManager.BeginLogin(userSettingsID,ID);
+				Guid clientID=authManager.BeginLogin(sessionID,userID);
 				// Check for user
 				UserAccount user=authManager.GetClient(clientID);
 
@@ -198,7 +198,7 @@ namespace Dranero.SourceSharp.Service
 				xtw.WriteStartElement(Strings.RootElementName());
 
 				xtw.WriteStartElement(Strings.SessionIdName());
-				xtw.WriteString(user.UserID.ToString());
+				xtw.WriteString(user.SessionID.ToString());
 				xtw.WriteEndElement();
 				xtw.WriteStartElement(Strings.UserIdName());
 				xtw.WriteString(user.AccessDateTime.ToString());
@@ -208,7 +208,7 @@ namespace Dranero.SourceSharp.Service
 				xtw.WriteEndElement();
 				xtw.WriteStartElement(Strings.KeyName());
 
-				xtw.WriteBase64(user.UserPlugins,0,user.UserPlugins.Length);
+				xtw.WriteBase64(user.SessionKey,0,user.SessionKey.Length);
 
 				xtw.WriteEndElement();
 
@@ -222,7 +222,7 @@ namespace Dranero.SourceSharp.Service
 			else
 			{
 				/*No such user or Login or Password invalid*/
-				authManager.Logout(userSettingsID);
+				authManager.Logout(sessionID);
 				throw new Security.SecurityException(Security.SecurityException.ExceptionType.IncorrectLogin);
 			}
 		}

@@ -25,7 +25,7 @@ internal sealed partial class Strings
     {
         return "//sid";
     }
-    internal static string LicenseXPath()
+    internal static string LoginXPath()
     {
         return "//l";
     }
