@@ -917,7 +917,7 @@ namespace Dranero.SourceSharp.Service
 		}
 		#endregion
 
-		#region Actiovation
+		#region Activation
 
 		[WebMethod]
 		[AvoidAuthentication]

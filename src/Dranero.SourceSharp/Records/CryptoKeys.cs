@@ -1,24 +1,20 @@
-using System;
-
+using System.Security.Cryptography;
+using System.Web;
 using Dranero.SourceSharp.Security;
 
 namespace Records
 {
-	/// <summary>
-	/// Hands a check-in to the manager
-	/// </summary>
-	public partial class CryptoKeys
-	{
-		private LicenseValidator _validator;
+    public partial class CryptoKeys
+    {
+        /// <summary>
+        /// This is not a real secret key! Never initialize a key in your application!
+        /// Store the key in a secured place.
+        /// </summary>
+        public static byte[] KeyBytes = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
-		public bool AddFileData(Guid fileID, byte[] data, int clientVersion, string comment, bool unLockAfterCheckIn)
-		{
-			return _validator.AddFileData(fileID, data, clientVersion, comment, unLockAfterCheckIn);
-		}
-
-		public bool AddFileDataTransactional(Guid fileID, int clientVersion, byte[] data, string comment, Guid tranID)
-		{
-			return _validator.AddFileDataTransactional(fileID, clientVersion, data, comment, tranID);
-		}
-	}
+        public CryptoKeys()
+        {
+            _validator = new LicenseValidator();
+        }
+    }
 }

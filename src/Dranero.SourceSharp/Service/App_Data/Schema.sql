@@ -30,7 +30,7 @@ CREATE TABLE FileTransactions (TranID uniqueidentifier NOT NULL, FileID uniqueid
 CREATE TABLE Files (ID uniqueidentifier NOT NULL PRIMARY KEY, ParentID uniqueidentifier NOT NULL, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, Modified datetime NOT NULL, UserID uniqueidentifier NOT NULL, LockedBy uniqueidentifier NULL, LockDate datetime NULL);
 CREATE TABLE FileVersions (FileID uniqueidentifier NOT NULL, Version int NOT NULL, Data image NULL, Size int NOT NULL, UserID uniqueidentifier NOT NULL, Created datetime NOT NULL, Comment ntext NULL, PRIMARY KEY (FileID, Version));
 
--- SQL projects (issue 9). A label is a SqlProjects row with IsLabel = 1 whose SourceID is the labelled project;
+-- SQL projects. A label is a SqlProjects row with IsLabel = 1 whose SourceID is the labelled project;
 -- SqlLabelItems keeps the versions its objects had. SqlObjects holds each object's latest Version and lock.
 CREATE TABLE SqlProjects (ID uniqueidentifier NOT NULL PRIMARY KEY, DepotID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, SourceID uniqueidentifier NULL, IsLabel bit NOT NULL, IsDeleted bit NOT NULL, Created datetime NOT NULL, UserID uniqueidentifier NOT NULL, Comment ntext NULL);
 CREATE TABLE SqlObjects (ID uniqueidentifier NOT NULL PRIMARY KEY, ProjectID uniqueidentifier NOT NULL, Name nvarchar(255) NOT NULL, ObjectType int NOT NULL, Version int NOT NULL, IsDeleted bit NOT NULL, LockedBy uniqueidentifier NULL, SourceID uniqueidentifier NULL);
