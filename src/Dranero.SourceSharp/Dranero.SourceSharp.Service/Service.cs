@@ -1737,9 +1737,9 @@ namespace Dranero.SourceSharp.Service
 			{
 				LicenseValidator man=new LicenseValidator();
 				FolderItem folder=new FolderItem();
-				((ITreeNode)folder).ParentID=parentID;
+				folder.ParentID=parentID;
 				folder.FolderType=FolderTypeType.Folder;
-				((ITreeNode)folder).Name=name;
+				folder.Name=name;
 				return man.CreateFolder(folder);
 			}
 			catch(Exception e)
